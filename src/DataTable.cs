@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using System.Collections.Generic;
-using DialogueManager;
+using static DialogueManager;
 using mClass;
 using SaveDataType;
 
@@ -26,6 +26,23 @@ public class DataTable : Singleton<DataTable>
 		= { "char_0", "char_1", "char_2", "char_3","char_4","char_5", "char_6" };
 
 	public const string DefaultLookID = "110001";
+
+	// Story state stored in FlowState: 2 is the value myroomManager reads as FlowState.Play
+	public enum STORY_GameState
+	{
+		Date = 2,
+	}
+
+	public enum FLOW_STATE
+	{
+		HALLOWEEN = 2,
+	}
+
+	// Character index flags
+	public enum CHARACTERFLAG
+	{
+		ONETEN = 5,
+	}
 
 	public int getChIndexByName( string name)
 	{

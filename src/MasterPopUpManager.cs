@@ -85,6 +85,7 @@ public class MasterPopUpManager : Singleton<MasterPopUpManager>
 	/// </summary>
 	GameObject loadPopUp(string popupName)
 	{
+		if (_nowScene == null) _nowScene = nowScene;
 		GameObject go = (GameObject)Instantiate(Resources.Load("PopUp/" + popupName));
 
 		string layer = LayerMask.LayerToName(go.layer);
@@ -338,7 +339,7 @@ public class MasterPopUpManager : Singleton<MasterPopUpManager>
         nowScene.AddLayer(go.GetComponent<BCLayer>());
     }
 
-    public void openOkpopup(string mes, EventDelegate.Callback del = null, string btnText = "")
+    public void openOkPopup(string mes, EventDelegate.Callback del = null, string btnText = "")
     {
         GameObject go = loadPopUp("okpopup");
 

@@ -103,7 +103,7 @@ public class boyselectManager : BCScene
 			if(!isSaying)
 			{
 				Debug.Log("is normalEnding");
-				MasterPopUpManager.Instance.openOkpopup("누구의 마음도 얻지 못했습니다.\n솔로 엔딩으로 이동합니다.", goNmEndingStory, "읽기");
+				MasterPopUpManager.Instance.openOkPopup("누구의 마음도 얻지 못했습니다.\n솔로 엔딩으로 이동합니다.", goNmEndingStory, "읽기");
 			}
 				
 			break;

@@ -295,7 +295,7 @@ public class mainManager : BCScene
         }
         else
         {
-            Singleton<MasterPopUpManager>.Instance.openOkpopup("진행에 필요한 리소스를 받습니다.\n\n[C81D3D]wifi 연결을 확인해주세요.[-]",
+            Singleton<MasterPopUpManager>.Instance.openOkPopup("진행에 필요한 리소스를 받습니다.\n\n[C81D3D]wifi 연결을 확인해주세요.[-]",
             delegate ()
             {
                 ResourceScene.OnCompelte = this.CompleteLoad;

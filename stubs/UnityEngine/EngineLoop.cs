@@ -39,12 +39,17 @@ namespace UnityEngine
         /// <summary>Forgets every object and resets the clock (a fresh engine, as at a process start).</summary>
         public static void Reset()
         {
-            foreach (var go in objects) go.destroyed = true;
+            foreach (var go in objects)
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) { c.destroyed = true; if (c is MonoBehaviour mb) mb.StopAllCoroutines(); }
+            }
             objects.Clear();
             pendingDestroy.Clear();
             Errors.Clear();
             Time.Reset();
             Resources.Reset();
+            SceneManagement.SceneManager.Reset();
             AfterFrame = null;
         }
 
@@ -132,6 +137,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of simulated time: Start, Update, coroutines, Invoke, animators, LateUpdate, destroys.</summary>
         public static void Step()
         {
+            WWW.Settle();
             Time.Advance();
             var live = objects.Where(o => !o.destroyed && o.activeInHierarchy).ToList();
             var behaviours = live.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();

@@ -45,9 +45,21 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
-            task = Task.Run(() => Fetch(Map(url), postData, headers));
+            task = Track(Task.Run(() => Fetch(Map(url), postData, headers)));
         }
-        WWW(string url, Func<Task> work) { this.url = url; task = Task.Run(work); }
+        WWW(string url, Func<Task> work) { this.url = url; task = Track(Task.Run(work)); }
+
+        static readonly List<Task> pending = new List<Task>();
+        static Task Track(Task t) { lock (pending) pending.Add(t); return t; }
+
+        /// <summary>Waits (in real time, bounded) for the requests in flight, so a frame sees them answered: simulated
+        /// time does not race the local server.</summary>
+        internal static void Settle()
+        {
+            Task[] tasks;
+            lock (pending) { pending.RemoveAll(t => t.IsCompleted); tasks = pending.ToArray(); }
+            if (tasks.Length > 0) Task.WaitAll(tasks, TimeSpan.FromSeconds(10));
+        }
 
         /// <summary>The address a request really goes to: mapped hosts go to the local server; nothing else leaves this machine.</summary>
         public static string Map(string url)
