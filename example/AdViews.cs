@@ -51,8 +51,8 @@ namespace Host
             var alertBox = Ui.Add<Image>("adAlertBox", lib.alert);
             var alertImg = Ui.Obj("adAlertImage", lib.alert);
             Raw(alertImg, "image");
-            var alertOk = UButton(lib.alert, "adAlertOk", () => { l.OpenURLAlert(); l.alert.SetActive(false); });
-            var alertCancel = UButton(lib.alert, "adAlertCancel", () => l.alert.SetActive(false));
+            var alertOk = UButton(lib.alert, "adAlertOk", () => { l.OpenURLAlert(); l.alert.SetActive(false); l.NGUIUICameraInput(true); });
+            var alertCancel = UButton(lib.alert, "adAlertCancel", () => { l.alert.SetActive(false); l.NGUIUICameraInput(true); });
             lib.alertImage = new[] { alertBox, alertCancel.GetComponent<Image>(), alertOk.GetComponent<Image>() };
             lib.textAlert = new[] { Txt(lib.alert, "adAlertName"), Txt(lib.alert, "adAlertContent") };
 
@@ -60,8 +60,8 @@ namespace Host
             Ui.Obj("box", lib.alert1sec);
             var a1 = Ui.Obj("adAlert1secImage", lib.alert1sec);
             Raw(Ui.Obj("frame", a1), "image");
-            UButton(lib.alert1sec, "adAlert1secOk", () => { l.OpenURLAlert(); l.alert1sec.SetActive(false); });
-            UButton(lib.alert1sec, "adAlert1secCancel", () => l.alert1sec.SetActive(false));
+            UButton(lib.alert1sec, "adAlert1secOk", () => { l.OpenURLAlert(); l.alert1sec.SetActive(false); l.NGUIUICameraInput(true); });
+            UButton(lib.alert1sec, "adAlert1secCancel", () => { l.alert1sec.SetActive(false); l.NGUIUICameraInput(true); });
             lib.textAlert1sec = new[] { Txt(lib.alert1sec, "adAlert1secName"), Txt(lib.alert1sec, "adAlert1secContent") };
 
             var iconList = Ui.Obj("adIconList", canvas, false);

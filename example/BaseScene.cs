@@ -27,7 +27,7 @@ namespace Host
             bo.baseUiCamera = camera;
             bo.bannerObj = Ui.Obj("banner", root);
             bo.fadePanel = Ui.Obj("fadePanel", root);
-            Ui.Anim(bo.fadePanel, ("fade_out", 1f, null, null), ("fade_in", 1f, null, null));
+            Ui.Anim(bo.fadePanel, ("fade_out", 1f, null, null), ("fade_in", 1f, null, null), ("fade_inout", 2f, null, null));
             var manager = Ui.Add<baseManager>("baseManager", root);
             var free = Ui.Obj("freeCharge", root);
             bo.freeChargeBtns = new List<UIButton>();

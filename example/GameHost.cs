@@ -99,10 +99,36 @@ namespace Host
         public GameObject Find(string name)
         {
             var all = EngineLoop.Objects.Where(g => g.activeInHierarchy && Matches(g, name)).Reverse().ToList();
-            return all.FirstOrDefault(UICamera.CanReceive) ?? all.FirstOrDefault();
+            return all.FirstOrDefault(g => UICamera.CanReceive(g) && CoveredBy(g) == null) ?? all.FirstOrDefault(UICamera.CanReceive) ?? all.FirstOrDefault();
         }
 
         public T Find<T>(string name) where T : Component => Find(name)?.GetComponent<T>();
+
+        /// <summary>The full-screen background of a popup that lies over go (a newer screen-sized widget with a collider
+        /// that takes input, outside go's own popup): a touch on go lands on it instead, as NGUI's raycast would.</summary>
+        public static GameObject CoveredBy(GameObject go)
+        {
+            var all = EngineLoop.Objects.ToList();
+            int index = all.IndexOf(go);
+            for (int i = all.Count - 1; i > index; i--)
+            {
+                var b = all[i];
+                var w = b.GetComponent<UIWidget>();
+                if (w == null || w.width < Screen.width || w.height < Screen.height || !b.activeInHierarchy || !UICamera.CanReceive(b)) continue;
+                var popup = b.transform.parent;
+                bool inside = false;
+                for (var t = go.transform; t != null; t = t.parent) if (t == popup) inside = true;
+                if (!inside) return b;
+            }
+            return null;
+        }
+
+        string Touch(GameObject go, Func<GameObject, bool> send, string verb)
+        {
+            var cover = CoveredBy(go);
+            if (cover != null) return "covered by " + PathOf(cover.transform.parent.gameObject) + ": " + PathOf(go);
+            return send(go) ? verb + " " + PathOf(go) : "input blocked: " + PathOf(go);
+        }
 
         public static IEnumerable<GameObject> Visible => EngineLoop.Objects.Where(g => g.activeInHierarchy);
 
@@ -164,14 +190,14 @@ namespace Host
             }
             var ugui = go.GetComponent<UnityEngine.UI.Button>();
             if (ugui != null) { ugui.Press(); return "clicked " + PathOf(go); }
-            return UICamera.Click(go) ? "clicked " + PathOf(go) : "input blocked: " + PathOf(go);
+            return Touch(go, UICamera.Click, "clicked");
         }
 
         public string Press(string name, bool down)
         {
             var go = Find(name);
             if (go == null) return "no such object: " + name;
-            return UICamera.Press(go, down) ? (down ? "pressed " : "released ") + PathOf(go) : "input blocked: " + PathOf(go);
+            return Touch(go, g => UICamera.Press(g, down), down ? "pressed" : "released");
         }
 
         public string Type(string name, string text)
@@ -188,7 +214,7 @@ namespace Host
         {
             var go = Find(name);
             if (go == null) return "no such object: " + name;
-            return UICamera.Drag(go, new Vector2(dx, 0)) ? "dragged " + PathOf(go) : "input blocked: " + PathOf(go);
+            return Touch(go, g => UICamera.Drag(g, new Vector2(dx, 0)), "dragged");
         }
 
         /// <summary>The device's back key, as the base scene's key binding sends it.</summary>
@@ -241,7 +267,9 @@ namespace Host
         }
 
         public static IEnumerable<string> Clickable() =>
-            Visible.Where(g => (g.GetComponent<Collider2D>() != null || g.GetComponent<Collider>() != null) && UICamera.CanReceive(g))
+            Visible.Where(g => (g.GetComponent<Collider2D>() != null || g.GetComponent<Collider>() != null) && g.name != "blocker"
+                && UICamera.CanReceive(g) && CoveredBy(g) == null
+                || g.GetComponent<UnityEngine.UI.Button>() is UnityEngine.UI.Button b && b.interactable)
                 .Select(g => g.name).Distinct();
     }
 

@@ -71,6 +71,18 @@ namespace Host
             return go;
         }
 
+        /// <summary>A popup's full-screen background: a widget the size of the screen with a collider, so a touch
+        /// anywhere lands on the popup and not on what lies under it.</summary>
+        public static GameObject Blocker(GameObject popup)
+        {
+            var go = Obj("blocker", popup);
+            go.AddComponent<BoxCollider2D>();
+            var w = go.AddComponent<UIWidget>();
+            w.width = Screen.width;
+            w.height = Screen.height;
+            return go;
+        }
+
         /// <summary>An animator with states: (name, seconds, event method or null, event argument).</summary>
         public static Animator Anim(GameObject go, params (string state, float length, string evt, object arg)[] states)
         {

@@ -19,6 +19,7 @@ namespace Host
         public static lookchangesharepopup LookChangeShare(GameObject parent)
         {
             var p = Ui.Add<lookchangesharepopup>("lookchangesharepopup", parent, false);
+            Ui.Blocker(p.gameObject);
             p.preview = Ui.Add<previewManager>("preview", p.gameObject);
             p.preview.obj = Ui.Obj("previewObj", p.preview.gameObject).transform;
             Ui.Button(p.gameObject, "shareBtn", p, "shareBtnClick");
@@ -35,6 +36,7 @@ namespace Host
             {
                 var go = Ui.Obj(name, (Transform)null, true, LayerMask.NameToLayer(layer));
                 go.AddComponent<UIPanel>();
+                Ui.Blocker(go);
                 var c = go.AddComponent<T>();
                 wire(c);
                 return go;

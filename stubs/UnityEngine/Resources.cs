@@ -54,6 +54,7 @@ namespace UnityEngine
             {
                 copy = root.builder();
                 copy.name = go.name + "(Clone)";
+                copy.activeSelfValue = root.activeSelfValue;
                 if (parent != null) copy.transform.SetParent(parent, false);
             }
             finally { EngineLoop.suspend--; }
