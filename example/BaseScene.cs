@@ -25,6 +25,7 @@ namespace Host
             // baseObj: camera, banner, fade panel, free-charge buttons
             var bo = Ui.Add<baseObj>("baseObj", root);
             bo.baseUiCamera = camera;
+            bo.IsResourceFromBundle = host.Bundles;
             bo.bannerObj = Ui.Obj("banner", root);
             bo.fadePanel = Ui.Obj("fadePanel", root);
             Ui.Anim(bo.fadePanel, ("fade_out", 1f, null, null), ("fade_in", 1f, null, null), ("fade_inout", 2f, null, null));

@@ -24,6 +24,10 @@ namespace Host
         /// <summary>The local stand-in server (ads, billing, coupons, time); it outlives a restart of the game.</summary>
         public StandIns.LocalServer Server { get; private set; }
 
+        /// <summary>Whether the game takes its images from asset bundles (baseObj.IsResourceFromBundle), as the shipped
+        /// game's base scene sets it.</summary>
+        public bool Bundles { get; set; }
+
         public GameHost(string dataDir = null, bool debugMode = false)
         {
             DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N").Substring(0, 8));

@@ -1,6 +1,7 @@
 // Shared test helpers: every test runs the game through the host, one at a time (the engine is one per process).
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using Xunit;
 
@@ -16,6 +17,27 @@ namespace Tests
         protected GameHost Boot(bool debug = false) => host = new GameHost(dir, debug).Boot();
 
         protected string Do(string command) => host.Execute(command);
+
+        protected static string Top => GameHost.SceneStack().LastOrDefault();
+
+        /// <summary>Waits until the named scene is on top and the change has ended.</summary>
+        protected bool At(string scene, float seconds = 20) => host.RunUntil(() => Top == scene && !BCSceneManager.Instance.IsChanging, seconds);
+
+        /// <summary>Starts the game and gets to main as a player would: closes the front ad after its timer, the daily
+        /// gold popup, and the alert ad that follows.</summary>
+        protected GameHost ToMain(bool debug = false)
+        {
+            Boot(debug);
+            Assert.True(At("main", 30), host.Show());
+            host.Wait(3);
+            var lib = UnityEngine.Object.FindObjectOfType<BC21ADLib>();
+            if (lib.front.activeSelf) { Do("click adFrontClose"); host.Wait(3); }
+            if (GameHost.OpenLayers().Contains("goldrewardpopup")) Do("click okBtn");
+            host.Wait(2);
+            if (lib.alert.activeSelf) Do("click adAlertCancel");
+            host.Wait(0.5f);
+            return host;
+        }
 
         public virtual void Dispose()
         {

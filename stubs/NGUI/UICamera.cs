@@ -47,9 +47,11 @@ public class UICamera : MonoBehaviour
     public static bool Drag(GameObject go, Vector2 delta)
     {
         if (!CanReceive(go)) return false;
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         return true;
     }
 }
