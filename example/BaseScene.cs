@@ -22,6 +22,7 @@ namespace Host
                 typeof(GoldManager), typeof(BecomeVideoAds), typeof(BecomeInappManager), typeof(PelraRaPlugin), typeof(SPTwitter),
                 typeof(AdvancedBundleManager), typeof(AssetBundleManager), typeof(BundleManager), typeof(AudioController) })
                 Ui.Obj(t.Name, root).AddComponent(t);
+            root.GetComponentInChildren<BecomeInappManager>(true).PackageName = Application.bundleIdentifier;
             // baseObj: camera, banner, fade panel, free-charge buttons
             var bo = Ui.Add<baseObj>("baseObj", root);
             bo.baseUiCamera = camera;

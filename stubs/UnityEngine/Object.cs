@@ -265,9 +265,16 @@ namespace UnityEngine
 
         public bool useGUILayout = true;
 
+        bool CanStart()
+        {
+            if (gameObject != null && gameObject.activeInHierarchy) return true;
+            Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+            return false;
+        }
+
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (routine == null) return null;
+            if (routine == null || !CanStart()) return null;
             var c = new Coroutine(this, routine, null);
             coroutines.Add(c);
             c.Advance();
@@ -276,6 +283,7 @@ namespace UnityEngine
         }
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
+            if (!CanStart()) return null;
             var r = EngineLoop.Send(this, methodName, value, value != null) as IEnumerator;
             if (r == null) return null;
             var c = new Coroutine(this, r, methodName);
