@@ -44,6 +44,7 @@ namespace Host
             Application.persistentDataPath = Path.Combine(DataDir, "data");
             Application.temporaryCachePath = Path.Combine(DataDir, "cache");
             Directory.CreateDirectory(Application.persistentDataPath);
+            Directory.CreateDirectory(Application.temporaryCachePath);
             PlayerPrefs.Reload();
             System.Globalization.CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Server ??= StandIns.LocalServer.Start();
