@@ -1,5 +1,5 @@
 // The host: plays the engine's part. It builds the base scene, registers the scene and prefab builders, steps frames
-// of simulated time and carries out the typed commands (show, click, type, drag, wait, back, pause, resume, credit, quit).
+// of simulated time and carries out the typed commands (show, click, type, drag, wait, back, pause, resume, credit, sample, quit).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,8 +25,8 @@ namespace Host
         public StandIns.LocalServer Server { get; private set; }
 
         /// <summary>Whether the game takes its images from asset bundles (baseObj.IsResourceFromBundle), as the shipped
-        /// game's base scene sets it.</summary>
-        public bool Bundles { get; set; }
+        /// game's base scene sets it (on unless turned off).</summary>
+        public bool Bundles { get; set; } = true;
 
         public GameHost(string dataDir = null, bool debugMode = false)
         {
@@ -43,6 +43,8 @@ namespace Host
             Application.ResetState();
             Application.persistentDataPath = Path.Combine(DataDir, "data");
             Application.temporaryCachePath = Path.Combine(DataDir, "cache");
+            Application.dataPath = Path.Combine(DataDir, "app");
+            Application.streamingAssetsPath = Path.Combine(Application.dataPath, "StreamingAssets");
             Directory.CreateDirectory(Application.persistentDataPath);
             Directory.CreateDirectory(Application.temporaryCachePath);
             PlayerPrefs.Reload();
@@ -51,6 +53,7 @@ namespace Host
             Server.MapHosts();
             BundleManager.cssURL = Server.BaseUrl;
             TimeManager.serverURL = Server.BaseUrl + "/time";
+            BundleBuilder.Build(this);
             StandIns.PelraRaLibrary.Register();
             foreach (var layer in new[] { "scene", "tutorial" }) LayerMask.Define(layer);
             foreach (var t in typeof(GameHost).Assembly.GetTypes().Where(t => typeof(IBuilders).IsAssignableFrom(t) && !t.IsInterface && !t.IsAbstract).OrderBy(t => t.Name))
@@ -60,6 +63,10 @@ namespace Host
             TapjoyUnity.Tapjoy.Connect();
             return this;
         }
+
+        /// <summary>Puts every asset bundle in the download cache (after Boot, before the game checks it), so main's
+        /// buttons take the loading popup rather than the resource scene.</summary>
+        public void CacheBundles() => BundleBuilder.CacheAll(this);
 
         /// <summary>Ends the game and stops the local server.</summary>
         public void Stop()
@@ -110,14 +117,17 @@ namespace Host
         public T Find<T>(string name) where T : Component => Find(name)?.GetComponent<T>();
 
         /// <summary>The full-screen background of a popup that lies over go (a newer screen-sized widget with a collider
-        /// that takes input, outside go's own popup): a touch on go lands on it instead, as NGUI's raycast would.</summary>
+        /// that takes input, outside go's own popup): a touch on go lands on it instead, as NGUI's raycast would. A popup
+        /// of the base UI (the UI layer, whose camera sees over the scenes') covers a scene's objects however old it is, and a
+        /// scene's popup never covers the base UI.</summary>
         public static GameObject CoveredBy(GameObject go)
         {
             var all = EngineLoop.Objects.ToList();
             int index = all.IndexOf(go);
-            for (int i = all.Count - 1; i > index; i--)
+            for (int i = all.Count - 1; i >= 0; i--)
             {
                 var b = all[i];
+                if ((b.layer == Ui.UI) != (go.layer == Ui.UI) ? b.layer != Ui.UI : i <= index) continue;
                 var w = b.GetComponent<UIWidget>();
                 if (w == null || w.width < Screen.width || w.height < Screen.height || !b.activeInHierarchy || !UICamera.CanReceive(b)) continue;
                 var popup = b.transform.parent;
@@ -178,8 +188,9 @@ namespace Host
                         result = p.Length == 2 && int.TryParse(p[1], out var pts) ? Credit(p[0], pts) : "usage: credit PROVIDER POINTS";
                         break;
                     }
+                case "sample": Ui.Add<PelraRaSample>("PelraRaSample", BaseRoot); result = "ad library sample"; break;
                 case "quit": Application.Quit(); return "bye";
-                default: return "unknown command: " + cmd + " (show, click, press, release, type, drag, wait, back, pause, resume, credit, quit)";
+                default: return "unknown command: " + cmd + " (show, click, press, release, type, drag, wait, back, pause, resume, credit, sample, quit)";
             }
             Step(FramesPerCommand);
             return result;

@@ -13,7 +13,7 @@ namespace Host
             bool debug = args.Contains("--debug");
             var dataArg = Array.IndexOf(args, "--data");
             UnityEngine.Debug.ToConsole = args.Contains("--log");
-            var host = new GameHost(dataArg >= 0 && dataArg + 1 < args.Length ? args[dataArg + 1] : null, debug);
+            var host = new GameHost(dataArg >= 0 && dataArg + 1 < args.Length ? args[dataArg + 1] : null, debug) { Bundles = !args.Contains("--no-bundles") };
             host.Boot();
             host.Wait(1f);
             Console.WriteLine("started; type 'show' to look around, 'quit' to end");

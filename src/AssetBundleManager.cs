@@ -51,7 +51,9 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 				string error = www.error ?? ("no asset bundle at " + url);
 				Debug.LogError("AssetBundleManager: download failed: " + url + " " + error);
 				if (OnDLFailed != null) OnDLFailed(error);
-				yield break;
+				// A failed download never ends, so the load waiting on it stops there instead of going on to
+				// report completion; the failure handler starts the next attempt.
+				while (true) yield return null;
 			}
 			bundles[keyOf(url, version)] = bundle;
 		}

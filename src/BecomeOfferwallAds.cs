@@ -36,6 +36,7 @@ public class BecomeOfferwallAds : MonoBehaviour  {
     // Use this for initialization
 	void Start () { 
 		string userId = getUserId();
+		Singleton<DataTable>.Instance.CouponID.data = userId;
 		
 		TnkAd.Plugin.Instance.initInstance ();
         TnkAd.Plugin.Instance.applicationStarted();

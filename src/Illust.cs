@@ -118,10 +118,11 @@ public class Illust : MonoBehaviour
 
     /// <summary>
     /// Undoes AppearEnd, so the banner and the hidden objects come back however the popup is
-    /// closed.
+    /// closed, and touch waits for the next appearance.
     /// </summary>
     void OnDisable()
     {
+        isTouch = false;
         baseManager.ActiveBanner(true);
         if (deActives != null && deActives.Length > 0)
         {

@@ -31,6 +31,7 @@ public class storycoverManager : BCScene
 
     public Animator letterAnim; int hashShake = Animator.StringToHash("letter_Shake");
     public GameObject requestName; int hashLetter = Animator.StringToHash("letter");
+    string letterText = string.Empty;
 
     protected override void Awake()
     {
@@ -45,7 +46,7 @@ public class storycoverManager : BCScene
     {
         List<StoryCoverInfo> infoIterater = XmlParser.Read<StoryCoverInfo>(DataXmlPath,false);
 
-        string letterText = string.Empty;
+        letterText = string.Empty;
 
         // The first entry whose xmlFile matches DialogueManager.StoryXml wins. If nothing matches,
         // letterText stays empty.
@@ -57,8 +58,8 @@ public class storycoverManager : BCScene
                 break;
             }
         }
-        // Every "###" in the letter becomes the saved user name. This runs in Init, so a name
-        // submitted later is not put into this label.
+        // Every "###" in the letter becomes the saved user name; a name submitted later is put in
+        // by OnSubmitName.
         letterTextLabel.text = letterText.Replace("###", Singleton<DataTable>.Instance.UserName.data);
 
         if (letterText == string.Empty)
@@ -123,6 +124,7 @@ public class storycoverManager : BCScene
             Debug.Log("input name : " + name);
 
             Singleton<DataTable>.Instance.UserName.data = name;
+            letterTextLabel.text = letterText.Replace("###", name);
 
             InputBox.enabled = false;
             touchBox.enabled = true;

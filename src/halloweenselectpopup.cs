@@ -122,11 +122,10 @@ public class halloweenselectpopup : mLayer
     void OnItemBuy(string itemID)
     {
         int idx = -1;
-        // This searches all of itemInfos, including entries left at their default value, and the
-        // last match wins.
+        // This searches the filled entries of itemInfos, and the last match wins.
         for (int i = 0; i < itemInfos.Length; i++)
         {
-            if (itemInfos[i].item.ID == itemID)
+            if (itemInfos[i] != null && itemInfos[i].item.ID == itemID)
             {
                 idx = i;
             }

@@ -22,15 +22,17 @@ public class presentLookList : lookList
         if (this.logic == null) { this.logic = new Logic(this.SceneObj, this.sharePopup); }
     }
 
-    void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         // OnBuyItem is static, so every enabled list hears every purchase; unsubscribing in
         // OnDisable keeps disabled or destroyed lists from receiving it.
         Logic.OnBuyItem += OnItemBuy;
     }
 
-    void OnDisable()
+    protected override void OnDisable()
     {
+        base.OnDisable();
         Logic.OnBuyItem -= OnItemBuy;
     }
 

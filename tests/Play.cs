@@ -14,7 +14,14 @@ namespace Tests
         protected GameHost host;
         protected readonly string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N").Substring(0, 8));
 
-        protected GameHost Boot(bool debug = false) => host = new GameHost(dir, debug).Boot();
+        /// <summary>cached: every asset bundle is already in the download cache (as after an earlier run), so main's
+        /// buttons load them behind the loading popup instead of sending the player to the resource scene.</summary>
+        protected GameHost Boot(bool debug = false, bool cached = true)
+        {
+            host = new GameHost(dir, debug).Boot();
+            if (cached) host.CacheBundles();
+            return host;
+        }
 
         protected string Do(string command) => host.Execute(command);
 
@@ -25,9 +32,9 @@ namespace Tests
 
         /// <summary>Starts the game and gets to main as a player would: closes the front ad after its timer, the daily
         /// gold popup, and the alert ad that follows.</summary>
-        protected GameHost ToMain(bool debug = false)
+        protected GameHost ToMain(bool debug = false, bool cached = true)
         {
-            Boot(debug);
+            Boot(debug, cached);
             Assert.True(At("main", 30), host.Show());
             host.Wait(3);
             var lib = UnityEngine.Object.FindObjectOfType<BC21ADLib>();

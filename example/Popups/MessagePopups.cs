@@ -33,6 +33,15 @@ namespace Host
             PopupBuilders.End(p);
         }
 
+        /// <summary>A volume slider: dragging it sideways (its collider) moves the value along its fill.</summary>
+        static UISlider Slider(GameObject parent, string name)
+        {
+            var s = Ui.Add<UISlider>(name, parent);
+            s.gameObject.AddComponent<BoxCollider2D>();
+            s.foregroundWidget = Ui.Sprite(s.gameObject, name + "Fill");
+            return s;
+        }
+
         static void Reward(couponrewardpopup p)
         {
             p.itemIcon = Ui.Sprite(p.gameObject, "itemIcon");
@@ -49,9 +58,10 @@ namespace Host
 
             PopupBuilders.Register<boyselectlockpopup>("boyselectlockpopup", Lock);
             PopupBuilders.Register<boyselectlockpopup>("characteropenpopup", Lock);
-            PopupBuilders.Register<boyselectlockpopup>("xcollection_unlockpopup", Lock);
+            PopupBuilders.Register<boyselectlockpopup>("xcollection_unlockpopup", Lock, "scene");   // at an ending's end
             PopupBuilders.Register<dateselectlockpopup>("dateselectlockpopup", Lock);
-            // These two start a story while open: on the scene layer they go with the scene they were opened in.
+            // These start a story while open, or show at a story's end: on the scene layer they go with the scene they
+            // were opened in.
             PopupBuilders.Register<boyselectpopup>("boyselectpopup", p =>
             {
                 Lock(p);
@@ -81,7 +91,7 @@ namespace Host
                 p.likePointLabel = Ui.Label(p.gameObject, "likePointLabel");
                 p.chImg = Ui.Sprite2D(p.gameObject, "chImg");
                 p.ment = Ui.Label(p.gameObject, "ment");
-            });
+            }, "scene");
 
             PopupBuilders.Register<couponrewardpopup>("couponrewardpopup", Reward);
             PopupBuilders.Register<goldrewardpopup>("goldrewardpopup", p =>
@@ -97,8 +107,8 @@ namespace Host
 
             PopupBuilders.Register<settingpopup>("settingpopup", p =>
             {
-                p.bgmBar = Ui.Add<UIProgressBar>("bgmBar", p.gameObject);
-                p.sfxBar = Ui.Add<UIProgressBar>("sfxBar", p.gameObject);
+                p.bgmBar = Slider(p.gameObject, "bgmBar");
+                p.sfxBar = Slider(p.gameObject, "sfxBar");
                 Ui.Button(p.gameObject, "closeBtn", p, "closeBtnClick");
             });
             PopupBuilders.Register<profilepopup>("profilepopup", p =>

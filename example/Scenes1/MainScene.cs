@@ -23,6 +23,7 @@ namespace Host
 
             var loading = Ui.Add<LoadingPopUp>("loading", root, false);
             main.loadingObj = loading.gameObject;
+            Ui.Blocker(loading.gameObject);
             main.progress = Ui.Label(loading.gameObject, "progressLabel");
             return root;
         }

@@ -112,6 +112,7 @@ namespace Host
         {
             var name = "premium" + n;
             var pop = Ui.Add<premiumPopUp>("premiumPop" + n, root, false);
+            Ui.Blocker(pop.gameObject);
             pop.boxKey = name;
             pop.items = packageIDs.Select(id =>
             {

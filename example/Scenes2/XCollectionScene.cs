@@ -1,6 +1,6 @@
 // The puzzle collection (scene xcollection): xcollection on the root with the scene's UICamera, five pieces (buttons
 // whose onClick the script adds, each with its unlock animator, off until the script enables it) under their veils,
-// the whole-picture button, the piece info popup (PuzzleInfoPopup: a touch closes it) and an instance of the
+// the whole-picture button, the piece info popup (PuzzleInfoPopup: a touch anywhere closes it) and an instance of the
 // illustration share popup (PopUp/illustsharepopup) for the whole picture.
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,7 +36,10 @@ namespace Host
 
             m.PuzzlePopup = Ui.Add<PuzzleInfoPopup>("puzzleInfoPopup", root, false);
             m.PuzzlePopup.textLabel = Ui.Label(m.PuzzlePopup.gameObject, "puzzleInfoText");
-            Ui.Button(m.PuzzlePopup.gameObject, "puzzleInfoTouch", m.PuzzlePopup, "touchScreen");
+            // its touch area covers the screen, as the popup's background does
+            var touch = Ui.Button(m.PuzzlePopup.gameObject, "puzzleInfoTouch", m.PuzzlePopup, "touchScreen").gameObject.AddComponent<UIWidget>();
+            touch.width = Screen.width;
+            touch.height = Screen.height;
 
             var illust = Resources.Load<GameObject>("PopUp/illustsharepopup");
             if (illust != null)

@@ -36,6 +36,8 @@ namespace StandIns
 		public readonly Settings settings;
 		public string Domain;
 		public bool Started, Ended, BannerViewReady;
+		/// <summary>How many times startLibrary was called (the plug-in retries a failed init).</summary>
+		public int Starts;
 		/// <summary>"none", "main" or "ingame".</summary>
 		public string Banner = "none";
 		/// <summary>Every appInstallReady call: ad code, package name, type.</summary>
@@ -64,7 +66,7 @@ namespace StandIns
 			throw new FileNotFoundException("stubs/AdLibrary/adlibrary.json not found above " + AppContext.BaseDirectory);
 		}
 
-		public void startLibrary(string domain) { Domain = domain; Started = true; Ended = false; }
+		public void startLibrary(string domain) { Domain = domain; Started = true; Ended = false; Starts++; }
 		public int getInitLibrary() => Started ? settings.initResult : 0;
 		public void initBannerView(string keyCauly, string keyAdmob) { BannerViewReady = true; }
 

@@ -1,5 +1,5 @@
 // Stand-in for the NGUI toolkit's widgets and containers: UIWidget, UILabel, UISprite, UI2DSprite, UIPanel,
-// UIProgressBar, UIScrollView, AnimatedColor and NGUITools. Nothing is drawn; the state the game sets is kept.
+// UIProgressBar, UISlider, UIScrollView, AnimatedColor and NGUITools. Nothing is drawn; the state the game sets is kept.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -54,6 +54,17 @@ public class UIProgressBar : MonoBehaviour
 {
     float mValue;
     public float value { get => mValue; set => mValue = Mathf.Clamp01(value); }
+    /// <summary>The filled part; its full width is the bar's length.</summary>
+    public UIWidget foregroundWidget;
+}
+
+/// <summary>A progress bar the player drags: a drag moves the value by the dragged share of the bar's length.</summary>
+public class UISlider : UIProgressBar
+{
+    void OnDrag(Vector2 delta)
+    {
+        if (foregroundWidget != null && foregroundWidget.width > 0) value += delta.x / foregroundWidget.width;
+    }
 }
 
 public class UIScrollView : MonoBehaviour

@@ -49,15 +49,10 @@ public class AndroidInAppPurchaseManager
 	/// <summary>Test switch: while false (the default) every purchase is declined.</summary>
 	public static bool Pays;
 
-	public static AndroidInAppPurchaseManager Instance { get; private set; } = new AndroidInAppPurchaseManager();
-
-	/// <summary>A fresh store: no subscribers, nothing owned, unpaid.</summary>
-	public static void Reset()
-	{
-		ActionProductPurchased = ActionProductConsumed = ActionBillingSetupFinished = ActionRetrieveProducsFinished = null;
-		Pays = false;
-		Instance = new AndroidInAppPurchaseManager();
-	}
+	static AndroidInAppPurchaseManager instance;
+	/// <summary>Made on first use, so a game started afresh (its static fields back to their first values) gets a fresh
+	/// store: no subscribers, nothing owned, unpaid.</summary>
+	public static AndroidInAppPurchaseManager Instance => instance ??= new AndroidInAppPurchaseManager();
 
 	public AndroidInventory Inventory { get; } = new AndroidInventory();
 	public readonly List<string> Products = new List<string>();

@@ -12,7 +12,7 @@ namespace IgaworksUnityAOS
 		public static Action<string, string, string, string, string> OnGetRewardInfo;
 
 		class Reward { public string campaignKey, campaignName, quantity, cv, rewardKey; }
-		static readonly List<Reward> pending = new List<Reward>();
+		static List<Reward> pending = new List<Reward>();
 		static int rewards;
 
 		/// <summary>How many times the offer wall was opened.</summary>

@@ -39,7 +39,7 @@ namespace TapjoyUnity
 		public static event Action<TJPlacement> OnContentDismiss;
 
 		/// <summary>Names of the placements shown, in order.</summary>
-		public static readonly List<string> Shown = new List<string>();
+		public static List<string> Shown = new List<string>();
 		static TJPlacement lastShown;
 
 		readonly string name;

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: one small HTTP server on 127.0.0.1 (a free port) holding the ad server, the
 // billing server, the coupon server and the time server, each answering from its plain data file in this folder
 // (ads.json, products.json, coupons.json). MapHosts sends the ad and billing hosts the scripts name here; the host
-// sets BundleManager.cssURL = BaseUrl and TimeManager.serverURL = BaseUrl + "/time".
+// sets BundleManager.cssURL = BaseUrl and TimeManager.serverURL = BaseUrl + "/time". Files under BundleDir (the
+// host's built asset bundles) are served at /bundles/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,6 +77,8 @@ namespace StandIns
 		public DateTime? Clock;
 		/// <summary>Test hook: while true the time server answers 500.</summary>
 		public bool TimeFails;
+		/// <summary>The folder served at /bundles/ (the host's built asset bundles); a missing file answers 404.</summary>
+		public string BundleDir;
 
 		public DateTime Now => Clock ?? DateTime.Now;
 
@@ -162,6 +165,7 @@ namespace StandIns
 				body = null;
 				if (path == "/adserver/init/excuteGetADList.ctv") text = AdList(form);
 				else if (path.StartsWith("/adserver/img/") && (body = AdImage(path.Substring("/adserver/img/".Length))) != null) type = "image/png";
+				else if (path.StartsWith("/bundles/") && (body = BundleFile(path.Substring("/bundles/".Length))) != null) type = "application/octet-stream";
 				else if (path == "/ProductList") text = ProductList(form);
 				else if (path == "/PurchaseVerification") text = PurchaseVerification(form);
 				else if (path == "/api/coupon/useCheck") text = CouponAnswer("useCheck", form);
@@ -253,6 +257,14 @@ namespace StandIns
 			using var ms = new MemoryStream();
 			png.Save(ms);
 			return ms.ToArray();
+		}
+
+		/// <summary>A file under BundleDir (the path may hold escaped slashes, as the bundle URLs do), or null.</summary>
+		byte[] BundleFile(string rel)
+		{
+			if (BundleDir == null) return null;
+			string root = Path.GetFullPath(BundleDir), file = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(rel)));
+			return file.StartsWith(root + Path.DirectorySeparatorChar) && File.Exists(file) ? File.ReadAllBytes(file) : null;
 		}
 
 		// ---- Billing server: {"Item":[{"msgcode":"10000", ...}]} ----

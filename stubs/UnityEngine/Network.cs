@@ -47,7 +47,7 @@ namespace UnityEngine
             this.url = url;
             task = Track(Task.Run(() => Fetch(Map(url), postData, headers)));
         }
-        WWW(string url, Func<Task> work) { this.url = url; task = Track(Task.Run(work)); }
+        WWW(string url, Func<WWW, Task> work) { this.url = url; task = Track(Task.Run(() => work(this))); }
 
         static readonly List<Task> pending = new List<Task>();
         static Task Track(Task t) { lock (pending) pending.Add(t); return t; }
@@ -126,8 +126,7 @@ namespace UnityEngine
         /// <summary>The bundle from the cache when that version is there, else downloaded and cached.</summary>
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc = 0)
         {
-            WWW w = null;
-            w = new WWW(url, async () =>
+            return new WWW(url, async w =>
             {
                 var cached = Caching.PathFor(url, version);
                 if (File.Exists(cached)) { w.data = File.ReadAllBytes(cached); w.responseHeaders["STATUS"] = "HTTP/1.1 200 OK"; return; }
@@ -139,7 +138,6 @@ namespace UnityEngine
                     File.WriteAllBytes(cached, w.data);
                 }
             });
-            return w;
         }
     }
 
@@ -204,9 +202,12 @@ namespace UnityEngine
             var d = Entry(name);
             if (d == null) return null;
             if (type == typeof(TextAsset)) return new TextAsset(d) { name = Path.GetFileNameWithoutExtension(name) };
-            if (type == typeof(Sprite)) return Sprite.Placeholder(Path.GetFileNameWithoutExtension(name));
+            // an entry is known by its path in the bundle: "bg/X.png" gives a placeholder named "bg/X" (as Resources names
+            // it), "illust/X.prefab" builds the prefab registered as "illust/X"
+            var path = Path.ChangeExtension(entries.First(e => e.Value == d).Key, null);
+            if (type == typeof(Sprite)) return Sprite.Placeholder(path);
             if (type == typeof(Texture2D)) { var t = new Texture2D(2, 2) { name = name }; t.LoadImage(d); return t; }
-            var prefab = Prefabs.Asset(Path.GetFileNameWithoutExtension(name));
+            var prefab = Prefabs.Asset(path) ?? Prefabs.Asset(Path.GetFileNameWithoutExtension(name));
             if (type == typeof(GameObject) || type == typeof(Object)) return prefab;
             return prefab?.GetComponent(type);
         }
