@@ -27,8 +27,13 @@ namespace Tests
 
         protected static string Top => GameHost.SceneStack().LastOrDefault();
 
-        /// <summary>Waits until the named scene is on top and the change has ended.</summary>
-        protected bool At(string scene, float seconds = 20) => host.RunUntil(() => Top == scene && !BCSceneManager.Instance.IsChanging, seconds);
+        /// <summary>Waits until the named scene is on top, the change has ended and its first frame has run.</summary>
+        protected bool At(string scene, float seconds = 20)
+        {
+            bool ok = host.RunUntil(() => Top == scene && !BCSceneManager.Instance.IsChanging, seconds);
+            host.Step();
+            return ok;
+        }
 
         /// <summary>Starts the game and gets to main as a player would: closes the front ad after its timer, the daily
         /// gold popup, and the alert ad that follows.</summary>
@@ -36,6 +41,12 @@ namespace Tests
         {
             Boot(debug, cached);
             Assert.True(At("main", 30), host.Show());
+            return ClearMain();
+        }
+
+        /// <summary>At main: closes the front ad after its timer, the daily gold popup and the alert ad that follows.</summary>
+        protected GameHost ClearMain()
+        {
             host.Wait(3);
             var lib = UnityEngine.Object.FindObjectOfType<BC21ADLib>();
             if (lib.front.activeSelf) { Do("click adFrontClose"); host.Wait(3); }

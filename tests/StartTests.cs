@@ -8,7 +8,6 @@ namespace Tests
 {
     public class StartTests : Play
     {
-
         [Fact]
         public void StartGoesThroughTheIntroToMain()
         {
@@ -18,6 +17,7 @@ namespace Tests
             Assert.True(PelraRaLibrary.Current.Started);
             Assert.True(SPTwitter.Instance.IsInited);
             Assert.Equal("main", AudioController.GetCurrentMusic().audioID);
+            ClearMain();
             var show = host.Execute("show");
             foreach (var name in new[] { "startBtn", "albumBtn", "puzzleBtn", "couponBtn", "settingBtn", "eventBtn" })
                 Assert.Contains(name, show);

@@ -31,7 +31,7 @@ namespace UnityEngine
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 if (type == typeof(GameObject)) { yield return go; continue; }
                 foreach (var c in go.components.ToArray())
-                    if (!c.destroyed && type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled || !(c is MonoBehaviour)))
+                    if (!c.destroyed && type.IsInstanceOfType(c))
                         yield return c;
             }
         }
