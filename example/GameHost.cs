@@ -283,7 +283,7 @@ namespace Host
         }
 
         public static IEnumerable<string> Clickable() =>
-            Visible.Where(g => (g.GetComponent<Collider2D>() != null || g.GetComponent<Collider>() != null) && g.name != "blocker"
+            Visible.Where(g => g.GetComponent<Collider2D>() != null && g.name != "blocker"
                 && UICamera.CanReceive(g) && CoveredBy(g) == null
                 || g.GetComponent<UnityEngine.UI.Button>() is UnityEngine.UI.Button b && b.interactable)
                 .Select(g => g.name).Distinct();

@@ -24,7 +24,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 	public AssetBundle getAssetBundle(string url, int version)
 	{
 		AssetBundle bundle;
-		if (bundles.TryGetValue(keyOf(url, version), out bundle) && bundle != null && !bundle.unloaded)
+		if (bundles.TryGetValue(keyOf(url, version), out bundle) && bundle != null)
 			return bundle;
 		return null;
 	}

@@ -33,7 +33,6 @@ public class UIButton : MonoBehaviour
         set
         {
             foreach (var c in GetComponents<Collider2D>()) c.enabled = value;
-            foreach (var c in GetComponents<Collider>()) c.enabled = value;
             enabled = value;
         }
     }

@@ -15,8 +15,8 @@ public class UICamera : MonoBehaviour
     /// <summary>True when go has no collider, or an enabled one.</summary>
     internal static bool ColliderEnabled(GameObject go)
     {
-        var cs = go.GetComponents<Collider2D>().Cast<Behaviour>().Concat(go.GetComponents<Collider>()).ToList();
-        return cs.Count == 0 || cs.Any(c => c.enabled);
+        var cs = go.GetComponents<Collider2D>();
+        return cs.Length == 0 || cs.Any(c => c.enabled);
     }
 
     /// <summary>Whether a click, press or drag would reach go now.</summary>

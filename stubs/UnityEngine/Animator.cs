@@ -13,9 +13,6 @@ namespace UnityEngine
         internal string stateName;
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
-        public int fullPathHash => Animator.StringToHash(stateName ?? "");
-        public int shortNameHash => fullPathHash;
-        public bool loop { get; internal set; }
         public bool IsName(string name) => stateName == name || (stateName != null && name.EndsWith("." + stateName));
     }
 
@@ -57,7 +54,6 @@ namespace UnityEngine
             return s;
         }
         public void AddTrigger(string trigger, string toState) => triggers[trigger] = toState;
-        public bool HasState(string name) => states.ContainsKey(name);
 
         public static int StringToHash(string name)
         {
@@ -93,7 +89,6 @@ namespace UnityEngine
             var s = Lookup(stateNameHash);
             Enter(s, float.IsNegativeInfinity(fixedTime) ? fixedTime : (s.length > 0 ? fixedTime / s.length : 0));
         }
-        public void CrossFade(string stateName, float duration, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(stateName, layer, normalizedTime);
 
         void Enter(State s, float normalizedTime)
         {
@@ -111,7 +106,6 @@ namespace UnityEngine
         {
             stateName = s?.name,
             length = s?.length ?? 0,
-            loop = s?.loop ?? false,
             normalizedTime = s == null ? 0 : (s.length > 0 ? stateTime / s.length : 1f),
         };
 
@@ -145,14 +139,11 @@ namespace UnityEngine
             parameters[name] = true;
             if (triggers.TryGetValue(name, out var to)) { parameters[name] = false; current = current == Lookup(to) ? null : current; Enter(Lookup(to), 0); }
         }
-        public void SetTrigger(int id) { }
-        public void ResetTrigger(string name) => parameters[name] = false;
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void Rebind() { current = null; stateTime = 0; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's platform services: Application (paths are settings), PlayerPrefs persisted to a file,
-// Debug (the console), Screen, SleepTimeout, QualitySettings, SystemInfo.
+// Debug (the console), Screen, SleepTimeout, QualitySettings.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,9 +19,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static int targetFrameRate = -1;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static string version = "1.0";
         public static string bundleIdentifier = "com.game.story";
         public static string identifier => bundleIdentifier;
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -32,16 +29,14 @@ namespace UnityEngine
         /// <summary>Every URL opened, in order.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
         public static bool QuitRequested { get; private set; }
-        public static event Action Quitting;
 
         public static void OpenURL(string url) => OpenedUrls.Add(url);
         public static void Quit()
         {
             QuitRequested = true;
             EngineLoop.Broadcast("OnApplicationQuit");
-            Quitting?.Invoke();
         }
-        public static void ResetState() { QuitRequested = false; OpenedUrls.Clear(); Quitting = null; }
+        public static void ResetState() { QuitRequested = false; OpenedUrls.Clear(); }
     }
 
     public static class PlayerPrefs
@@ -103,16 +98,8 @@ namespace UnityEngine
             if (ToConsole) Console.Error.WriteLine(line);
         }
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("warning: ", message);
         public static void LogError(object message) => Write("error: ", message);
-        public static void LogError(object message, Object context) => Write("error: ", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("error: ", string.Format(format, args));
-        public static void LogException(Exception e) => Write("exception: ", e);
-        public static void Assert(bool condition) { if (!condition) Write("assert: ", "failed"); }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
     }
 
     public static class Screen
@@ -120,11 +107,9 @@ namespace UnityEngine
         public static int width = 720;
         public static int height = 1280;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation = ScreenOrientation.Portrait;
         public static float dpi = 320;
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
     public static class SleepTimeout
     {
@@ -135,12 +120,5 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static int vSyncCount = 1;
-    }
-
-    public static class SystemInfo
-    {
-        public static string deviceUniqueIdentifier = "device-0001";
-        public static string deviceModel = "stand-in";
-        public static string operatingSystem = "Android OS (stand-in)";
     }
 }

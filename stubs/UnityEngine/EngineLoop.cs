@@ -154,7 +154,6 @@ namespace UnityEngine
                     c.Advance();
                 }
                 mb.coroutines.RemoveAll(c => c.done);
-                RunInvokes(mb);
             }
             foreach (var a in live.SelectMany(o => o.components).OfType<Animator>().ToList())
                 if (!a.destroyed && a.enabled && a.gameObject.activeInHierarchy) a.Tick(Time.deltaTime);
@@ -167,18 +166,6 @@ namespace UnityEngine
         }
 
         static bool Live(MonoBehaviour mb) => !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy;
-
-        static void RunInvokes(MonoBehaviour mb)
-        {
-            for (int i = 0; i < mb.invokes.Count; i++)
-            {
-                var inv = mb.invokes[i];
-                if (Time.time < inv.at) continue;
-                if (inv.repeat > 0) mb.invokes[i] = (inv.method, inv.at + inv.repeat, inv.repeat);
-                else { mb.invokes.RemoveAt(i); i--; }
-                Send(mb, inv.method);
-            }
-        }
 
         /// <summary>Sends a message to every live behaviour (OnApplicationPause, OnApplicationQuit).</summary>
         public static void Broadcast(string message, object arg = null)
@@ -243,21 +230,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : WaitForSeconds
-    {
-        public WaitForSecondsRealtime(float seconds) : base(seconds) { }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
 
     /// <summary>A running coroutine: nested enumerators run inside it; yields wait by simulated time.</summary>
     public sealed class Coroutine : YieldInstruction
@@ -324,7 +297,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
     }
 
     public static class Time
@@ -332,11 +304,7 @@ namespace UnityEngine
         static int frames;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => deltaTime;
-        public static float unscaledTime => time;
         public static float realtimeSinceStartup => time;
-        public static float timeSinceLevelLoad => time;
-        public static float timeScale = 1f;
         public static int frameCount => frames;
         /// <summary>The simulated length of one frame, from Application.targetFrameRate (45 when unset).</summary>
         public static float FrameLength => 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 45);

@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
         public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
     }
@@ -41,7 +40,6 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -120,8 +118,6 @@ namespace UnityEngine
         void Wait() { if (!task.IsCompleted) task.Wait(); }
         public void Dispose() { }
 
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
 
         /// <summary>The bundle from the cache when that version is there, else downloaded and cached.</summary>
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc = 0)
@@ -152,19 +148,12 @@ namespace UnityEngine
             return Path.Combine(Folder, key + "_" + version);
         }
         public static bool IsVersionCached(string url, int version) => File.Exists(PathFor(url, version));
-        public static bool CleanCache()
-        {
-            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
-            return true;
-        }
-        public static bool ready => true;
     }
 
     public class AssetBundle : Object
     {
         readonly Dictionary<string, byte[]> entries = new Dictionary<string, byte[]>();
-        public static readonly List<AssetBundle> Loaded = new List<AssetBundle>();
-        public bool unloaded { get; private set; }
+        bool unloaded;
 
         internal static bool IsBundle(byte[] data) => data.Length > 4 && data[0] == 'P' && data[1] == 'K';
 
@@ -179,32 +168,24 @@ namespace UnityEngine
                     s.CopyTo(ms);
                     b.entries[e.FullName] = ms.ToArray();
                 }
-            Loaded.Add(b);
             return b;
         }
-        public static AssetBundle LoadFromMemory(byte[] data) => FromBytes(data, "memory");
 
-        byte[] Entry(string name)
-        {
-            if (entries.TryGetValue(name, out var d)) return d;
-            var k = entries.Keys.FirstOrDefault(e => Path.GetFileNameWithoutExtension(e) == name || Path.GetFileName(e) == name);
-            return k == null ? null : entries[k];
-        }
+        string Key(string name) => entries.ContainsKey(name) ? name
+            : entries.Keys.FirstOrDefault(e => Path.GetFileNameWithoutExtension(e) == name || Path.GetFileName(e) == name);
 
-        public bool Contains(string name) => Entry(name) != null;
-        public string[] GetAllAssetNames() => entries.Keys.ToArray();
 
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public Object LoadAsset(string name, Type type)
         {
             if (unloaded) return null;
-            var d = Entry(name);
-            if (d == null) return null;
+            var key = Key(name);
+            if (key == null) return null;
+            var d = entries[key];
             if (type == typeof(TextAsset)) return new TextAsset(d) { name = Path.GetFileNameWithoutExtension(name) };
             // an entry is known by its path in the bundle: "bg/X.png" gives a placeholder named "bg/X" (as Resources names
             // it), "illust/X.prefab" builds the prefab registered as "illust/X"
-            var path = Path.ChangeExtension(entries.First(e => e.Value == d).Key, null);
+            var path = Path.ChangeExtension(key, null);
             if (type == typeof(Sprite)) return Sprite.Placeholder(path);
             if (type == typeof(Texture2D)) { var t = new Texture2D(2, 2) { name = name }; t.LoadImage(d); return t; }
             var prefab = Prefabs.Asset(path) ?? Prefabs.Asset(Path.GetFileNameWithoutExtension(name));
@@ -215,7 +196,6 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects)
         {
             unloaded = true;
-            Loaded.Remove(this);
         }
     }
 }

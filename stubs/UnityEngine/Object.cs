@@ -28,11 +28,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Prefabs.Instantiate(original);
         public static Object Instantiate(Object original) => Prefabs.Instantiate(original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            var copy = (T)Prefabs.Instantiate(original, parent);
-            return copy;
-        }
 
         public static void Destroy(Object obj, float t = 0f) => EngineLoop.Destroy(obj, t);
         public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
@@ -53,7 +48,6 @@ namespace UnityEngine
         internal bool isAsset;
         internal Func<GameObject> builder;
         public int layer;
-        public string tag = "Untagged";
         public Transform transform { get; }
 
         public GameObject() : this("New Game Object") { }
@@ -67,7 +61,6 @@ namespace UnityEngine
             foreach (var t in components) AddComponent(t);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy
         {
@@ -103,7 +96,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-        public Component GetComponent(string typeName) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == typeName);
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -127,10 +119,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !c.destroyed) EngineLoop.Send(mb, methodName, value, value != null);
         }
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var t in transform.Walk().ToArray()) t.gameObject.SendMessage(methodName, value, options);
-        }
 
         public static GameObject Find(string name) =>
             EngineLoop.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
@@ -143,27 +131,14 @@ namespace UnityEngine
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject?.transform;
         public override string name { get => _gameObject?.name; set { if (_gameObject != null) _gameObject.name = value; } }
-        public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-        public Component GetComponent(string typeName) => _gameObject.GetComponent(typeName);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
             => _gameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => _gameObject.BroadcastMessage(methodName, value, options);
     }
 
     public class Transform : Component, IEnumerable
@@ -202,20 +177,6 @@ namespace UnityEngine
             }
             EngineLoop.Refresh(gameObject);
         }
-        public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
-        public void SetAsFirstSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Insert(0, this); } }
-        public int GetSiblingIndex() => _parent?.children.IndexOf(this) ?? 0;
-
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (var part in n.Split('/'))
-            {
-                t = t.children.FirstOrDefault(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
 
         static float Div(float a, float b) => b == 0 ? a : a / b;
         public Vector3 lossyScale
@@ -232,9 +193,6 @@ namespace UnityEngine
             get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
             set => localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
         }
-        public Quaternion rotation { get => localRotation; set => localRotation = value; }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 eulerAngles { get => localEulerAngles; set => localEulerAngles = value; }
 
         public Vector3 TransformPoint(Vector3 local) => position + Vector3.Scale(local, lossyScale);
         public Vector3 InverseTransformPoint(Vector3 world)
@@ -243,7 +201,6 @@ namespace UnityEngine
             var d = world - position;
             return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
         }
-        public void Translate(Vector3 v) => localPosition += v;
     }
 
     public class Behaviour : Component
@@ -261,9 +218,7 @@ namespace UnityEngine
     {
         internal bool awoken, enabledState, started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal readonly List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
 
-        public bool useGUILayout = true;
 
         bool CanStart()
         {
@@ -271,6 +226,8 @@ namespace UnityEngine
             Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
             return false;
         }
+
+        public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -312,24 +269,8 @@ namespace UnityEngine
             coroutines.Clear();
         }
 
-        public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time, -1));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => invokes.Add((methodName, Time.time + time, repeatRate));
-        public void CancelInvoke() => invokes.Clear();
-        public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
 }

@@ -114,9 +114,7 @@ namespace UnityEngine
             return go.GetComponent(type);
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { UnloadCount++; return new AsyncOperation(); }
-        public static int UnloadCount;
-        public static void UnloadAsset(Object o) { }
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 
     public class TextAsset : Object
@@ -174,21 +172,12 @@ namespace UnityEngine
         static byte B(float f) => (byte)Math.Round(Math.Clamp(f, 0f, 1f) * 255f);
 
         public Color[] GetPixels() => (Color[])pixels.Clone();
-        public Color[] GetPixels(int x, int y, int w, int h)
-        {
-            var r = new Color[w * h];
-            for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = pixels[(y + j) * width + x + i];
-            return r;
-        }
         public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
         public void SetPixels(int x, int y, int w, int h, Color[] colors)
         {
             for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) pixels[(y + j) * width + x + i] = colors[j * w + i];
         }
-        public Color GetPixel(int x, int y) => pixels[y * width + x];
-        public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -197,13 +186,9 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        /// <summary>True for the blank stand-in of art that is not shipped.</summary>
-        public bool isPlaceholder { get; private set; }
 
         internal static Sprite Placeholder(string path) =>
-            new Sprite { name = path, texture = new Texture2D(2, 2) { name = path }, rect = new Rect(0, 0, 2, 2), isPlaceholder = true };
+            new Sprite { name = path, texture = new Texture2D(2, 2) { name = path }, rect = new Rect(0, 0, 2, 2) };
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture?.name };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot);
     }
 }

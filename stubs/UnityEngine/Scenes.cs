@@ -15,8 +15,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Registers the builder of a scene: it returns the scene's root object, named after the scene.</summary>
         public static void Register(string name, Func<GameObject> builder) => builders[name] = builder;
-        public static bool Has(string name) => builders.ContainsKey(name);
-        public static IEnumerable<string> LoadedScenes => loaded.Where(kv => kv.Value).Select(kv => kv.Key).ToList();
 
         /// <summary>Builds the scene and activates it (Awake, OnEnable run now, Start before its first frame).</summary>
         public static GameObject LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Additive)
@@ -31,19 +29,12 @@ namespace UnityEngine.SceneManagement
             return root;
         }
 
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Additive)
-        {
-            LoadScene(name, mode);
-            return new AsyncOperation();
-        }
-
         /// <summary>Destroys the scene's objects.</summary>
         public static void UnloadScene(string name)
         {
             if (loaded.TryGetValue(name, out var root)) { loaded.Remove(name); EngineLoop.DestroyNow(root); }
         }
 
-        public static GameObject Root(string name) => loaded.TryGetValue(name, out var r) && r ? r : null;
         internal static void Reset() => loaded.Clear();
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's uGUI (UnityEngine.UI: Image, Text, RawImage, Button, CanvasScaler, UnityEvent), IMGUI's
-// GUILayout (a Button returns true when the host presses that label), ParticleSystem and the colliders.
+// GUILayout (a Button returns true when the host presses that label), ParticleSystem and the 2D colliders.
 using System;
 using System.Collections.Generic;
 
@@ -11,10 +11,8 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction a) => listeners.Add(a);
-        public void RemoveListener(UnityAction a) => listeners.Remove(a);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
-        public int ListenerCount => listeners.Count;
     }
 }
 
@@ -53,10 +51,7 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : MonoBehaviour
     {
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
         public Vector2 referenceResolution = new Vector2(720, 1280);
-        public float matchWidthOrHeight;
-        public ScreenMatchMode screenMatchMode;
     }
 }
 
@@ -81,29 +76,15 @@ namespace UnityEngine
             return pressed.Remove(text);
         }
         public static GUILayoutOption Height(float h) => new GUILayoutOption();
-        public static GUILayoutOption Width(float w) => new GUILayoutOption();
         public static void BeginArea(Rect r) { }
         public static void EndArea() { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
     }
 
     public class ParticleSystem : Component
     {
         public bool loop = true;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public class Collider2D : Behaviour { }
-    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
-    public class Collider : Behaviour { }
-    public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
-
-    public class Camera : Behaviour
-    {
-        public static Camera main;
-        public float orthographicSize = 1f;
-        public int cullingMask = -1;
-    }
+    public class BoxCollider2D : Collider2D { }
 }
