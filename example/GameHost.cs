@@ -14,7 +14,6 @@ namespace Host
 {
     public class GameHost
     {
-        public static GameHost Current { get; private set; }
         /// <summary>Frames stepped after every command.</summary>
         public const int FramesPerCommand = 5;
 
@@ -37,7 +36,6 @@ namespace Host
         /// <summary>Starts the game as the engine would: a fresh engine, the saved data under DataDir, the base scene.</summary>
         public GameHost Boot()
         {
-            Current = this;
             StaticState.Restore();
             EngineLoop.Reset();
             Application.ResetState();
@@ -218,12 +216,13 @@ namespace Host
 
         public string Type(string name, string text)
         {
-            var input = Visible.Where(g => Matches(g, name)).Select(g => g.GetComponent<UIInput>()).LastOrDefault(i => i != null);
+            var input = Find<UIInput>(name);
             if (input == null) return "no input: " + name;
-            if (!UICamera.Click(input.gameObject)) return "input blocked: " + name;
+            var touched = Touch(input.gameObject, UICamera.Click, "typed into");
+            if (!touched.StartsWith("typed")) return touched;
             input.value = text;
             input.Submit();
-            return "typed into " + name;
+            return touched;
         }
 
         public string Drag(string name, float dx)
