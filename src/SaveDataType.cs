@@ -8,96 +8,59 @@ using LitJson;
 /// </summary>
 namespace SaveDataType
 {
-	public class mBool
+	/// <summary>One value under its key; the subclasses say how PlayerPrefs keeps it.</summary>
+	public abstract class SavedValue<T>
 	{
-		readonly string key;
-		bool def;
-		bool value;
+		protected readonly string key;
+		T def;
+		T value;
 
-		public mBool(string key) { this.key = key; }
+		protected SavedValue(string key, T initial) { this.key = key; def = value = initial; }
 
-		public void load(bool defaultValue)
+		protected abstract T Read(T defaultValue);
+		protected abstract void Write(T value);
+
+		public void load(T defaultValue)
 		{
 			def = defaultValue;
-			value = PlayerPrefs.HasKey(key) ? PlayerPrefs.GetInt(key, 0) != 0 : defaultValue;
+			value = Read(defaultValue);
 		}
 
-		public bool data
+		public T data
 		{
 			get { return value; }
-			set { this.value = value; PlayerPrefs.SetInt(key, value ? 1 : 0); }
+			set { this.value = value; Write(value); }
 		}
 
 		public void delete() { PlayerPrefs.DeleteKey(key); value = def; }
 	}
 
-	public class mInt
+	public class mBool : SavedValue<bool>
 	{
-		readonly string key;
-		int def;
-		int value;
-
-		public mInt(string key) { this.key = key; }
-
-		public void load(int defaultValue)
-		{
-			def = defaultValue;
-			value = PlayerPrefs.GetInt(key, defaultValue);
-		}
-
-		public int data
-		{
-			get { return value; }
-			set { this.value = value; PlayerPrefs.SetInt(key, value); }
-		}
-
-		public void delete() { PlayerPrefs.DeleteKey(key); value = def; }
+		public mBool(string key) : base(key, false) { }
+		protected override bool Read(bool d) { return PlayerPrefs.GetInt(key, d ? 1 : 0) != 0; }
+		protected override void Write(bool v) { PlayerPrefs.SetInt(key, v ? 1 : 0); }
 	}
 
-	public class mFloat
+	public class mInt : SavedValue<int>
 	{
-		readonly string key;
-		float def;
-		float value;
-
-		public mFloat(string key) { this.key = key; }
-
-		public void load(float defaultValue)
-		{
-			def = defaultValue;
-			value = PlayerPrefs.GetFloat(key, defaultValue);
-		}
-
-		public float data
-		{
-			get { return value; }
-			set { this.value = value; PlayerPrefs.SetFloat(key, value); }
-		}
-
-		public void delete() { PlayerPrefs.DeleteKey(key); value = def; }
+		public mInt(string key) : base(key, 0) { }
+		protected override int Read(int d) { return PlayerPrefs.GetInt(key, d); }
+		protected override void Write(int v) { PlayerPrefs.SetInt(key, v); }
 	}
 
-	public class mString
+	public class mFloat : SavedValue<float>
 	{
-		readonly string key;
-		string def = string.Empty;
-		string value = string.Empty;
+		public mFloat(string key) : base(key, 0f) { }
+		protected override float Read(float d) { return PlayerPrefs.GetFloat(key, d); }
+		protected override void Write(float v) { PlayerPrefs.SetFloat(key, v); }
+	}
 
-		public mString(string key) { this.key = key; }
-
-		public void load(string defaultValue)
-		{
-			def = defaultValue;
-			value = PlayerPrefs.GetString(key, defaultValue);
-		}
-
-		public string data
-		{
-			get { return value; }
-			set { this.value = value; PlayerPrefs.SetString(key, value); }
-		}
-
-		public void delete() { PlayerPrefs.DeleteKey(key); value = def; }
+	public class mString : SavedValue<string>
+	{
+		public mString(string key) : base(key, string.Empty) { }
+		protected override string Read(string d) { return PlayerPrefs.GetString(key, d); }
+		protected override void Write(string v) { PlayerPrefs.SetString(key, v); }
 	}
 
 	/// <summary>A list of distinct strings.</summary>
