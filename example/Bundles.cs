@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using UnityEngine;
@@ -48,12 +47,14 @@ namespace Host
 
         static byte[] Content(string entry) => entry.EndsWith(".png") ? new Texture2D(4, 4).EncodeToPNG() : Encoding.UTF8.GetBytes(entry);
 
-        /// <summary>The bundle's URL as AdvancedBundleManager builds it from the download root (also its cache key).</summary>
-        static string Url(GameHost host, State s, string suffix) =>
-            string.Format("{0}%2F{1}%2F{2}.{3}", new Uri(host.Server.BaseUrl + "/bundles/" + Platform).AbsoluteUri, s.version, s.bundleName, suffix);
+        /// <summary>The download root of the game's Urls config (this machine), the same in every run.</summary>
+        static Uri Root => new Uri(LitJson.JsonMapper.ToObject<BMUrls>(Resources.Load<TextAsset>("Urls").text).GetInterpretedDownloadUrl(BuildPlatform.Android));
 
-        /// <summary>Builds BM.data and the bundles into the host's folders and points the game's download root
-        /// (AdvancedBundleManager's manualUrl, which replaces the Urls config's location) at the local server.</summary>
+        /// <summary>The bundle's URL as AdvancedBundleManager builds it from the download root (also its cache key).</summary>
+        static string Url(State s, string suffix) => string.Format("{0}%2F{1}%2F{2}.{3}", Root.AbsoluteUri, s.version, s.bundleName, suffix);
+
+        /// <summary>Builds BM.data and the bundles into the host's folders and sends the game's download root (the Urls
+        /// config's) to this run's local server, so a bundle's URL, and so its cache key, stays the same between runs.</summary>
         public static void Build(GameHost host)
         {
             var src = SourceDir();
@@ -65,8 +66,7 @@ namespace Host
                 Zip(Path.Combine(outDir, Platform, s.version.ToString(), s.bundleName + "." + suffix), defs.First(d => d.name == s.bundleName).includes, Content);
             Zip(Path.Combine(Application.dataPath, "AssetBundles", "illust.unity3d"), new[] { "illust/illust_1.png" }, Content);
             host.Server.BundleDir = outDir;
-            typeof(AdvancedBundleManager).GetField("manualUrl", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, host.Server.BaseUrl + "/bundles/$(Platform)");
+            WWW.HostMap[Root.Host + ":" + Root.Port] = host.Server.BaseUrl;
         }
 
         /// <summary>Downloads every bundle of BuildStates into the cache (Caching), as an earlier run would have left them.</summary>
@@ -74,7 +74,7 @@ namespace Host
         {
             var suffix = Read<Config>("BMConfiger").bundleSuffix;
             foreach (var s in Read<State[]>("BuildStates"))
-                using (var w = WWW.LoadFromCacheOrDownload(Url(host, s, suffix), s.version))
+                using (var w = WWW.LoadFromCacheOrDownload(Url(s, suffix), s.version))
                     if (w.error != null) throw new InvalidOperationException("caching " + s.bundleName + ": " + w.error);
         }
     }

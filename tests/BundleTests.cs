@@ -80,7 +80,7 @@ namespace Tests
                 messages.Add(rs.message.text);
                 host.Step();
             }
-            var steps = labels.Select(l => Regex.Match(l, @"^\[515151\]50% \(\[C7602E\](\d+)\[-\]/16\)\[-\]$"))
+            var steps = labels.Select(l => Regex.Match(l, @"^\[515151\]\d{1,2}% \(\[C7602E\](\d+)\[-\]/16\)\[-\]$"))
                 .Where(m => m.Success).Select(m => int.Parse(m.Groups[1].Value)).ToList();
             Assert.True(steps.Count > 1 && steps.SequenceEqual(steps.OrderBy(k => k)), string.Join(" ", labels));
             Assert.Equal("[515151]적용중...[-]", labels.Last());
@@ -88,6 +88,27 @@ namespace Tests
             Assert.Contains(messages, m => m.EndsWith("중") || m.EndsWith("…"));
             Assert.True(host.RunUntil(() => Top == "main" && GameHost.OpenLayers().Contains("couponpopup")), host.Show());
             Assert.True(Abm.CacheCheck());
+        }
+
+        [Fact]
+        public void BundlesDownloadedInOneRunLoadFromTheCacheInTheNext()
+        {
+            ToMain(cached: false);
+            Do("click albumBtn");
+            Do("click okBtn");
+            Assert.True(At("album", 30), host.Show());
+
+            // a new run on the same data folder, with a new local server
+            host.Stop();
+            host.Boot();
+            Assert.True(At("main", 30));
+            ClearMain();
+            int fetched = Requests("/bundles/");
+            host.Click("albumBtn");
+            host.Step();
+            Assert.Contains("loading", GameHost.OpenLayers());
+            Assert.True(At("album"), host.Show());
+            Assert.Equal(fetched, Requests("/bundles/"));
         }
 
         [Fact]

@@ -32,6 +32,7 @@ namespace UnityEngine
 
         readonly Task task;
         byte[] data;
+        long received, length;
         string err;
         AssetBundle bundle;
         Texture2D tex;
@@ -84,15 +85,21 @@ namespace UnityEngine
                 }
                 if (!NetworkUp) throw new HttpRequestException("Cannot resolve destination host");
                 if (!IsLocal(u)) throw new HttpRequestException("Cannot connect to destination host (only this machine is reachable)");
-                HttpResponseMessage resp;
+                var request = new HttpRequestMessage(post != null ? HttpMethod.Post : HttpMethod.Get, u);
                 if (post != null)
                 {
-                    var content = new ByteArrayContent(post);
-                    content.Headers.TryAddWithoutValidation("Content-Type", headers != null && headers.TryGetValue("Content-Type", out var ct) ? ct : "application/x-www-form-urlencoded");
-                    resp = await client.PostAsync(u, content);
+                    request.Content = new ByteArrayContent(post);
+                    request.Content.Headers.TryAddWithoutValidation("Content-Type", headers != null && headers.TryGetValue("Content-Type", out var ct) ? ct : "application/x-www-form-urlencoded");
                 }
-                else resp = await client.GetAsync(u);
-                data = await resp.Content.ReadAsByteArrayAsync();
+                var resp = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
+                length = resp.Content.Headers.ContentLength ?? 0;
+                using (var body = await resp.Content.ReadAsStreamAsync())
+                {
+                    var got = new MemoryStream();
+                    var buffer = new byte[16384];
+                    for (int n; (n = await body.ReadAsync(buffer)) > 0; received += n) got.Write(buffer, 0, n);
+                    data = got.ToArray();
+                }
                 responseHeaders["STATUS"] = $"HTTP/1.1 {(int)resp.StatusCode} {resp.ReasonPhrase}";
                 foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                 if (!resp.IsSuccessStatusCode) err = $"{(int)resp.StatusCode} {resp.ReasonPhrase}";
@@ -101,7 +108,8 @@ namespace UnityEngine
         }
 
         public bool isDone => task.IsCompleted;
-        public float progress => isDone ? 1f : 0.5f;
+        /// <summary>The bytes received against the response's length; 1 once the request ends.</summary>
+        public float progress => isDone ? 1f : length > 0 ? (float)received / length : 0f;
         public string error { get { Wait(); return err; } }
         public byte[] bytes { get { Wait(); return data ?? new byte[0]; } }
         public string text { get { Wait(); return data == null ? "" : Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
