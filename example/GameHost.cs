@@ -47,7 +47,7 @@ namespace Host
             Directory.CreateDirectory(Application.temporaryCachePath);
             PlayerPrefs.Reload();
             System.Globalization.CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            Server ??= StandIns.LocalServer.Start();
+            Server ??= StandIns.LocalServer.Start(bookFile: Path.Combine(DataDir, "server", "coupons.json"));
             Server.MapHosts();
             BundleManager.cssURL = Server.BaseUrl;
             TimeManager.serverURL = Server.BaseUrl + "/time";

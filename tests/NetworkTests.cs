@@ -83,8 +83,14 @@ namespace Tests
             Do("click okBtn");
             Do("click shareCloseBtn");
 
+            // the next run (a new local server on the same data folder) refuses it as used
+            host.Stop();
+            host.Boot();
+            Assert.True(At("main", 30));
+            ClearMain();
             OpenCoupon();
             Assert.Contains("사용 가능 회수를 초과하여 사용할 수 없습니다.", Redeem("GIFT-2000-0001"));
+            Assert.Equal(gold + 3000, D.Gold.data);
             Do("click okBtn");
             Assert.Contains("itemName: 6000 골드", Redeem("TWIC-E0000002"));
             Assert.Equal(gold + 9000, D.Gold.data);

@@ -2,7 +2,8 @@
 // billing server, the coupon server and the time server, each answering from its plain data file in this folder
 // (ads.json, products.json, coupons.json). MapHosts sends the ad and billing hosts the scripts name here; the host
 // sets BundleManager.cssURL = BaseUrl and TimeManager.serverURL = BaseUrl + "/time". Files under BundleDir (the
-// host's built asset bundles) are served at /bundles/.
+// host's built asset bundles) are served at /bundles/. The coupon server keeps its uses in a small file when Start is
+// given one (the host's: under its data folder), so a later run sees them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,8 +62,15 @@ namespace StandIns
 		readonly HttpListener listener = new HttpListener();
 		readonly object gate = new object();
 		readonly Dictionary<string, int> adRequests = new Dictionary<string, int>();
-		readonly Dictionary<string, int> couponUses = new Dictionary<string, int>();
-		readonly HashSet<string> couponPending = new HashSet<string>();
+		/// <summary>What the coupon server records: uses per coupon and member, and uses waiting for their confirm.</summary>
+		class CouponBook
+		{
+			public Dictionary<string, int> uses { get; set; } = new Dictionary<string, int>();
+			public HashSet<string> pending { get; set; } = new HashSet<string>();
+		}
+		readonly CouponBook book;
+		/// <summary>The file the coupon book is kept in between runs (null: memory only).</summary>
+		readonly string bookFile;
 
 		public string BaseUrl { get; private set; }
 		public readonly List<Ad> Ads;
@@ -85,10 +93,12 @@ namespace StandIns
 		/// <summary>Ad list requests received for a type name (CPM, LiveCPM, AlertCPM, AlertGraphicCPM, AppsCPM).</summary>
 		public int AdRequests(string type) { lock (gate) return adRequests.TryGetValue(type, out var n) ? n : 0; }
 		/// <summary>Uses of a coupon by a member (counted at /use).</summary>
-		public int CouponUses(string code, string memberId) { lock (gate) return couponUses.TryGetValue(Key(code, memberId), out var n) ? n : 0; }
+		public int CouponUses(string code, string memberId) { lock (gate) return book.uses.TryGetValue(Key(code, memberId), out var n) ? n : 0; }
 
-		LocalServer(string dataDir)
+		LocalServer(string dataDir, string bookFile)
 		{
+			this.bookFile = bookFile;
+			book = bookFile != null && File.Exists(bookFile) ? JsonSerializer.Deserialize<CouponBook>(File.ReadAllText(bookFile)) : new CouponBook();
 			dataDir ??= FindDataDir();
 			Ads = Read<List<Ad>>(dataDir, "ads.json");
 			Products = Read<Dictionary<string, List<Product>>>(dataDir, "products.json");
@@ -107,10 +117,11 @@ namespace StandIns
 			throw new DirectoryNotFoundException("stubs/Server not found above " + AppContext.BaseDirectory);
 		}
 
-		/// <summary>Starts the server on a free port of 127.0.0.1 with the data files of dataDir (default: stubs/Server).</summary>
-		public static LocalServer Start(string dataDir = null)
+		/// <summary>Starts the server on a free port of 127.0.0.1 with the data files of dataDir (default: stubs/Server),
+		/// keeping the coupons' uses in bookFile (when given) so that a later run sees them.</summary>
+		public static LocalServer Start(string dataDir = null, string bookFile = null)
 		{
-			var s = new LocalServer(dataDir);
+			var s = new LocalServer(dataDir, bookFile);
 			for (int attempt = 0; ; attempt++)
 			{
 				var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -312,19 +323,28 @@ namespace StandIns
 			{
 				if (step == "confirm")
 				{
-					bool pending = couponPending.Remove(Key(code, member));
+					bool pending = book.pending.Remove(Key(code, member));
+					SaveBook();
 					return CouponJson(pending ? 200 : 400, pending ? "CONFIRMED" : "NOT_USED", null);
 				}
 				string result = CouponCheck(coupon, code, member, step == "use");
 				if (step == "use" && result == "USE_ABLE")
 				{
 					var k = Key(code, member);
-					couponUses[k] = CouponUses(code, member) + 1;
-					couponPending.Add(k);
+					book.uses[k] = CouponUses(code, member) + 1;
+					book.pending.Add(k);
+					SaveBook();
 					result = "SUCCESS";
 				}
 				return CouponJson(200, result, coupon);
 			}
+		}
+
+		void SaveBook()
+		{
+			if (bookFile == null) return;
+			Directory.CreateDirectory(Path.GetDirectoryName(bookFile));
+			File.WriteAllText(bookFile, JsonSerializer.Serialize(book));
 		}
 
 		string CouponCheck(Coupon c, string code, string member, bool use)
