@@ -203,6 +203,9 @@ namespace Tests
             Assert.True(D.IsFestivalDone.data);
             Assert.Equal(0, D.FlowState.data);
             Assert.Equal("스토리 읽기", Text("startLabel"));
+            Dismiss();
+            Assert.StartsWith("clicked", Do("click startBtn"));
+            Assert.True(At("storycover"), host.Show());
         }
 
         void Drag(int dx, string boy)

@@ -1,14 +1,22 @@
-// My room: myroomManager on the root with the intro animator (its end sends endIntroAni) and the scene's UICamera
-// (myroomManager.camera, off until the intro ends); the scene panel with the heroine, the previews, the tip, the charisma
-// bar, the start / like-check / premium buttons, the preview guide, the three tabs (UIToggle + UIToggledObjects) with
-// their tags and look lists (basic: the six basic_look_data rows, whose two package looks open the dress premium popup
-// instead of buying with gold; date: four; present: five), and the four premium popups.
+// My room: myroomManager on the root with the scene's UICamera (myroomManager.camera, off until the intro ends); the
+// scene panel with the intro animator (its end sends endIntroAni, passed on to myroomManager), the heroine, the
+// previews, the tip, the charisma bar, the start / like-check / premium buttons, the preview guide, the three tabs
+// (UIToggle + UIToggledObjects) with their tags and look lists (basic: the six basic_look_data rows, whose two package
+// looks open the dress premium popup instead of buying with gold; date: four; present: five), and the four premium popups.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
 namespace Host
 {
+    /// <summary>The intro's animation event receiver on the scene panel (whose animator replays each time myroomManager.Init
+    /// turns the panel off and on): passes its end on to the scene's myroomManager.</summary>
+    public class IntroAniRelay : MonoBehaviour
+    {
+        public myroomManager target;
+        void endIntroAni() => target.endIntroAni();
+    }
+
     public class MyroomScene : IBuilders
     {
         public void Register() => UnityEngine.SceneManagement.SceneManager.Register("myroom", Build);
@@ -17,11 +25,12 @@ namespace Host
         {
             var root = Ui.Obj("myroom", (Transform)null, true, Ui.SceneLayer);
             var m = root.AddComponent<myroomManager>();
-            Ui.Anim(root, ("intro", 1f, "endIntroAni", null)).defaultState = "intro";
             m.camera = Ui.Camera(root, "sceneCamera", "scene");
 
             var panel = Ui.Obj("scenePanel", root);
             m.scenePanel = panel;
+            Ui.Anim(panel, ("intro", 1f, "endIntroAni", null)).defaultState = "intro";
+            panel.AddComponent<IntroAniRelay>().target = m;
             Ui.Sprite(panel, "roomBg");
             var heroine = LookParts.Character(panel, "character", 0, false);
             var girl = LookParts.Preview(panel, "girlPreview", true, out var girlAnim);
