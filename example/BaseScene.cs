@@ -23,7 +23,7 @@ namespace Host
                 typeof(AdvancedBundleManager), typeof(AssetBundleManager), typeof(BundleManager), typeof(AudioController) })
                 Ui.Obj(t.Name, root).AddComponent(t);
             root.GetComponentInChildren<BecomeInappManager>(true).PackageName = Application.bundleIdentifier;
-            // baseObj: camera, banner, fade panel, free-charge buttons
+            // baseObj: camera, banner, fade panel
             var bo = Ui.Add<baseObj>("baseObj", root);
             bo.baseUiCamera = camera;
             bo.IsResourceFromBundle = host.Bundles;
@@ -31,12 +31,9 @@ namespace Host
             bo.fadePanel = Ui.Obj("fadePanel", root);
             Ui.Anim(bo.fadePanel, ("fade_out", 1f, null, null), ("fade_in", 1f, null, null), ("fade_inout", 2f, null, null));
             var manager = Ui.Add<baseManager>("baseManager", root);
-            var free = Ui.Obj("freeCharge", root);
-            bo.freeChargeBtns = new List<UIButton>();
-            for (int i = 0; i < 4; i++) bo.freeChargeBtns.Add(Ui.Button(free, "freeChargeBtn" + (i + 1)));
             Ui.Button(root, "backKey", manager, "backBtnClick").gameObject.SetActive(false);
 
-            // MasterPopUpManager: top UI, toast, the look-change share popup
+            // MasterPopUpManager: top UI (the gold bar, the free-charge buttons, back), toast, the look-change share popup
             var mp = Ui.Add<MasterPopUpManager>("MasterPopUpManager", root);
             var top = mp.gameObject;
             mp.GoldBar = Ui.Obj("GoldBar", top);
@@ -44,6 +41,8 @@ namespace Host
             goldBar.GoldLabel = Ui.Label(mp.GoldBar, "goldLabel");
             Ui.Button(mp.GoldBar, "goldChargeBtn", goldBar, "chargeBtnClick");
             mp.FreeCharge = Ui.Obj("FreeCharge", top);
+            bo.freeChargeBtns = new List<UIButton>();
+            for (int i = 0; i < 4; i++) bo.freeChargeBtns.Add(Ui.Button(mp.FreeCharge, "freeChargeBtn" + (i + 1)));
             mp.backBtn = Ui.Button(top, "backBtn", manager, "backBtnClick").gameObject;
             mp.title = Ui.Obj("title", top);
             mp.titleTxt = Ui.Label(mp.title, "titleTxt");

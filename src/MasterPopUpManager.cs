@@ -31,7 +31,7 @@ public class MasterPopUpManager : Singleton<MasterPopUpManager>
 	BCScene _nowScene = null;
 	/// <summary>
 	/// Falls back to the current BCSceneManager scene when nothing has been assigned. loadPopUp
-	/// reads the field directly, though, so a scene must be assigned before any popup is opened.
+	/// takes that fallback too when no scene has been assigned.
 	/// </summary>
 	public BCScene nowScene 
 	{

@@ -59,7 +59,8 @@ namespace Tests
             Assert.True(At("main", 30));
             host.Wait(3);
             Assert.True(PelraRaPlugin.Instance.isInitSuccess && Android.BannerViewReady);
-            Assert.All(baseObj.Instance.freeChargeBtns, b => Assert.True(b.gameObject.activeSelf));
+            // the free-charge buttons are up, under the top bar that main hides
+            Assert.All(baseObj.Instance.freeChargeBtns, b => Assert.True(b.gameObject.activeSelf && !b.gameObject.activeInHierarchy));
             Assert.True(Lib.front.activeSelf);
             Assert.Equal(1, Asked("CPM"));
             Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "CPM001_portrait.png")));
@@ -158,6 +159,8 @@ namespace Tests
             host.Wait(1);
             Assert.False(Lib.mid.activeSelf);
             Assert.Equal("ingame", Android.Banner);
+            Do("click freeChargeBtn1");
+            Assert.Equal(1, TnkAd.Plugin.WallsShown);
 
             for (int i = 0; i < 4 && Top == "myroom"; i++) { Do("back"); host.Wait(1.5f); }
             Assert.True(At("main"));

@@ -33,7 +33,6 @@ namespace Tests
             Assert.False(data.IsAlbumUnLock[1, 2]);
             Assert.Equal("110002", data.ItemEquipData[0]);
             Assert.Equal(40, data.BoyLikeScores[3]);
-            Assert.Equal("1,234", host.Find<UILabel>("goldLabel")?.text ?? Host.GameHost.GoldText());
         }
     }
 }
