@@ -14,8 +14,6 @@ public class BCScene : MonoBehaviour
 
 	/// <summary>The showing layers, oldest first (the last one is on top).</summary>
 	public IEnumerable<BCLayer> Layers { get { return layers; } }
-	/// <summary>The layers waiting to show, in order.</summary>
-	public IEnumerable<BCLayer> WaitLayers { get { return waitLayers; } }
 
 	protected virtual void Awake()
 	{

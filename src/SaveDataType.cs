@@ -78,10 +78,6 @@ namespace SaveDataType
 			items = PlayerPrefs.HasKey(key) ? JsonMapper.ToObject<List<string>>(PlayerPrefs.GetString(key)) : new List<string>(defaults);
 		}
 
-		public List<string> list { get { return items; } }
-		public int Count { get { return items.Count; } }
-		public string this[int idx] { get { return items[idx]; } }
-
 		public bool ContainsItem(string item) { return items.Contains(item); }
 
 		public void addItem(string item)
@@ -124,8 +120,6 @@ namespace SaveDataType
 				arr[i] = defs[i];
 			return arr;
 		}
-
-		public int Length { get { return size; } }
 
 		public T this[int idx]
 		{

@@ -7,7 +7,7 @@ using System.Xml;
 
 /// <summary>
 /// Reads a table from an XML TextAsset under Resources: every element under the root is one row (one new T),
-/// and each child element of a row sets T's public field or property of the same name.
+/// and each child element of a row sets T's public field of the same name.
 /// </summary>
 public class XmlParser
 {
@@ -46,20 +46,9 @@ public class XmlParser
 	static void SetMember(object item, Type type, string name, string text)
 	{
 		FieldInfo fi = type.GetField(name, BindingFlags.Instance | BindingFlags.Public);
-		if (fi != null)
-		{
-			object v;
-			if (TryConvert(text, fi.FieldType, out v))
-				fi.SetValue(item, v);
-			return;
-		}
-		PropertyInfo pi = type.GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
-		if (pi != null && pi.CanWrite)
-		{
-			object v;
-			if (TryConvert(text, pi.PropertyType, out v))
-				pi.SetValue(item, v, null);
-		}
+		object v;
+		if (fi != null && TryConvert(text, fi.FieldType, out v))
+			fi.SetValue(item, v);
 	}
 
 	static bool TryConvert(string text, Type t, out object value)
@@ -75,9 +64,7 @@ public class XmlParser
 			return false;
 		try
 		{
-			if (t.IsEnum)
-				value = Enum.Parse(t, text, true);
-			else if (t == typeof(bool))
+			if (t == typeof(bool))
 				value = text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase);
 			else
 				value = Convert.ChangeType(text, t, CultureInfo.InvariantCulture);

@@ -34,17 +34,13 @@ namespace StandIns
 		public static PelraRaLibrary Current { get; private set; }
 
 		public readonly Settings settings;
-		public string Domain;
-		public bool Started, Ended, BannerViewReady;
+		public bool Started, BannerViewReady;
 		/// <summary>How many times startLibrary was called (the plug-in retries a failed init).</summary>
 		public int Starts;
 		/// <summary>"none", "main" or "ingame".</summary>
 		public string Banner = "none";
 		/// <summary>Every appInstallReady call: ad code, package name, type.</summary>
 		public readonly List<(string Code, string Package, string Type)> Installs = new List<(string, string, string)>();
-		/// <summary>The download notification shown (null when hidden), with its progress.</summary>
-		public string Notification;
-		public int NotificationProgress, NotificationMax;
 
 		public PelraRaLibrary(Settings settings) { this.settings = settings; Current = this; }
 
@@ -66,7 +62,7 @@ namespace StandIns
 			throw new FileNotFoundException("stubs/AdLibrary/adlibrary.json not found above " + AppContext.BaseDirectory);
 		}
 
-		public void startLibrary(string domain) { Domain = domain; Started = true; Ended = false; Starts++; }
+		public void startLibrary(string domain) { Started = true; Starts++; }
 		public int getInitLibrary() => Started ? settings.initResult : 0;
 		public void initBannerView(string keyCauly, string keyAdmob) { BannerViewReady = true; }
 
@@ -93,9 +89,10 @@ namespace StandIns
 
 		public void appInstallReady(string code, string packageName, string stType) => Installs.Add((code, packageName, stType));
 
-		public void showNotificationWithDownload(string title, int progress, int max) { Notification = title; NotificationProgress = progress; NotificationMax = max; }
-		public void hideNotificationWithDownload() { Notification = null; }
+		/// <summary>The device's download notification: nothing to show here.</summary>
+		public void showNotificationWithDownload(string title, int progress, int max) { }
+		public void hideNotificationWithDownload() { }
 
-		public void endLibrary() { Ended = true; Started = false; Banner = "none"; }
+		public void endLibrary() { Started = false; Banner = "none"; }
 	}
 }

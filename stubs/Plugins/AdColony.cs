@@ -9,8 +9,6 @@ public static class AdColony
 	public static Action<bool, string, int> OnV4VCResult;
 
 	static readonly List<string> zones = new List<string>();
-	/// <summary>Zones of the videos shown, in order.</summary>
-	public static readonly List<string> Shown = new List<string>();
 
 	public static void Configure(string appVersion, string appId, params string[] zoneIds) => zones.AddRange(zoneIds);
 
@@ -19,7 +17,6 @@ public static class AdColony
 	public static bool ShowV4VC(bool showPopup, string zoneId)
 	{
 		if (!IsVideoAvailable(zoneId)) return false;
-		Shown.Add(zoneId);
 		OnV4VCResult?.Invoke(true, "credits", 1);
 		return true;
 	}

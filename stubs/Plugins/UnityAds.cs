@@ -16,8 +16,6 @@ namespace UnityEngine.Advertisements
 	{
 		public static bool isSupported => true;
 		public static bool isInitialized { get; private set; }
-		/// <summary>How many videos were shown.</summary>
-		public static int VideosShown;
 
 		public static void Initialize(string gameId) { isInitialized = true; }
 
@@ -30,7 +28,6 @@ namespace UnityEngine.Advertisements
 				options?.resultCallback?.Invoke(ShowResult.Failed);
 				return;
 			}
-			VideosShown++;
 			options?.resultCallback?.Invoke(ShowResult.Finished);
 		}
 	}

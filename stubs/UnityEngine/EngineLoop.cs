@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: the engine's messages (Awake, OnEnable, Start, Update, ...) found
-// by name on the object's type and its base types, coroutines, Invoke, destruction, and simulated time.
+// by name on the object's type and its base types, coroutines, destruction, and simulated time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -134,7 +134,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame of simulated time: Start, Update, coroutines, Invoke, animators, LateUpdate, destroys.</summary>
+        /// <summary>Runs one frame of simulated time: Start, Update, coroutines, animators, LateUpdate, destroys.</summary>
         public static void Step()
         {
             WWW.Settle();
