@@ -51,7 +51,7 @@ namespace Host
         static Uri Root => new Uri(LitJson.JsonMapper.ToObject<BMUrls>(Resources.Load<TextAsset>("Urls").text).GetInterpretedDownloadUrl(BuildPlatform.Android));
 
         /// <summary>The bundle's URL as AdvancedBundleManager builds it from the download root (also its cache key).</summary>
-        static string Url(State s, string suffix) => string.Format("{0}%2F{1}%2F{2}.{3}", Root.AbsoluteUri, s.version, s.bundleName, suffix);
+        static string Url(Uri root, State s, string suffix) => string.Format("{0}%2F{1}%2F{2}.{3}", root.AbsoluteUri, s.version, s.bundleName, suffix);
 
         /// <summary>Builds BM.data and the bundles into the host's folders and sends the game's download root (the Urls
         /// config's) to this run's local server, so a bundle's URL, and so its cache key, stays the same between runs.</summary>
@@ -66,15 +66,17 @@ namespace Host
                 Zip(Path.Combine(outDir, Platform, s.version.ToString(), s.bundleName + "." + suffix), defs.First(d => d.name == s.bundleName).includes, Content);
             Zip(Path.Combine(Application.dataPath, "AssetBundles", "illust.unity3d"), new[] { "illust/illust_1.png" }, Content);
             host.Server.BundleDir = outDir;
-            WWW.HostMap[Root.Host + ":" + Root.Port] = host.Server.BaseUrl;
+            var root = Root;
+            WWW.HostMap[root.Host + ":" + root.Port] = host.Server.BaseUrl;
         }
 
         /// <summary>Downloads every bundle of BuildStates into the cache (Caching), as an earlier run would have left them.</summary>
         public static void CacheAll(GameHost host)
         {
             var suffix = Read<Config>("BMConfiger").bundleSuffix;
+            var root = Root;
             foreach (var s in Read<State[]>("BuildStates"))
-                using (var w = WWW.LoadFromCacheOrDownload(Url(s, suffix), s.version))
+                using (var w = WWW.LoadFromCacheOrDownload(Url(root, s, suffix), s.version))
                     if (w.error != null) throw new InvalidOperationException("caching " + s.bundleName + ": " + w.error);
         }
     }
