@@ -8,7 +8,8 @@ using System.Text;
 public class CouponPopUp : mLayer {
     /// <summary>
     /// Shared by all three request coroutines. Each one's finally block starts a retry while this
-    /// is false, so it must be set on every path that should stop retrying.
+    /// is false, so it must be set on every path that should stop retrying. Each request clears it
+    /// after its first wait, once the step that started it has finished.
     /// </summary>
     private bool mIsSuccess;
     public void okBtnClicked(string input) {
@@ -117,6 +118,7 @@ public class CouponPopUp : mLayer {
             // The coroutine waits briefly, then polls isDone once per frame instead of yielding on
             // the WWW directly.
             yield return  ( new WaitForSeconds(0.1f) );
+            mIsSuccess = false;
             while (true) {
                 if ( www.isDone ) {
                     if ( www.error == null ) {
@@ -165,6 +167,7 @@ public class CouponPopUp : mLayer {
                 yield return new WaitForEndOfFrame();
             }
         } finally {
+            www.Dispose();
             if (!mIsSuccess) {
                 StartCoroutine(CouponCheck(code));
             }
@@ -179,6 +182,7 @@ public class CouponPopUp : mLayer {
    
         try {
             yield return  ( new WaitForSeconds(0.1f) );
+            mIsSuccess = false;
             while (true) {
                 if ( www.isDone ) {
                     if ( www.error == null ) {
@@ -244,6 +248,7 @@ public class CouponPopUp : mLayer {
                 yield return new WaitForEndOfFrame();
             }
         } finally {
+            www.Dispose();
             if (!mIsSuccess) {
                 StartCoroutine(useCoupon(code));
             }
@@ -257,6 +262,7 @@ public class CouponPopUp : mLayer {
         
         try {
             yield return  ( new WaitForSeconds(0.1f) );
+            mIsSuccess = false;
             while (true) {
                 if ( www.isDone ) {
                     if ( www.error == null ) {
@@ -280,10 +286,10 @@ public class CouponPopUp : mLayer {
                 yield return new WaitForEndOfFrame();
             }
         } finally {
-            // A failed confirm restarts from useCoupon, not confirmCoupon, so the use call is sent
-            // again.
+            www.Dispose();
+            // A failed confirm sends the confirm again; the use it confirms is already counted.
             if (!mIsSuccess) {
-                StartCoroutine(useCoupon(code));
+                StartCoroutine(confirmCoupon(code));
             }
         }
     }

@@ -23,6 +23,17 @@ namespace Tests
 
         string[] CouponRequests() => WWW.Requests.Where(u => u.StartsWith(host.Server.BaseUrl + "/api/coupon/")).Select(u => u.Substring(u.LastIndexOf('/') + 1)).ToArray();
 
+        int Sent(string step) => CouponRequests().Count(s => s == step);
+
+        /// <summary>The next request of a coupon step fails as with no network (those before it are answered).</summary>
+        void FailNext(string step)
+        {
+            int n = Sent(step);
+            WWW.NetworkUp = false;
+            try { Assert.True(host.RunUntil(() => Sent(step) > n, 3), step + " not sent"); host.Step(); }
+            finally { WWW.NetworkUp = true; }
+        }
+
         void OpenCoupon()
         {
             Do("click couponBtn");
@@ -94,6 +105,22 @@ namespace Tests
             Do("click okBtn");
             Assert.Contains("itemName: 6000 골드", Redeem("TWIC-E0000002"));
             Assert.Equal(gold + 9000, D.Gold.data);
+
+            // a use and a confirm lost on the network are sent again, and the reward comes once
+            Do("click okBtn");
+            OpenCoupon();
+            sent = CouponRequests().Length;
+            Do("type couponInput TWIC-E000-0002");
+            Do("click okBtn");
+            FailNext("use");
+            int uses = Sent("use");
+            Assert.True(host.RunUntil(() => Sent("use") > uses, 3), "use not sent again");
+            host.Step();
+            FailNext("confirm");
+            host.Wait(1);
+            Assert.Equal(new[] { "useCheck", "use", "use", "confirm", "confirm" }, CouponRequests().Skip(sent));
+            Assert.Contains("itemName: 6000 골드", host.Show());
+            Assert.Equal(gold + 15000, D.Gold.data);
         }
 
         [Fact]
@@ -105,6 +132,13 @@ namespace Tests
             Assert.Contains("존재하지 않는 쿠폰입니다.", Redeem("ABCD-EFGH-IJKL"));
             Do("click okBtn");
             Assert.Contains("아직 이벤트가 시작되지 않았습니다.", Redeem("SOON20990003"));
+            Do("click okBtn");
+            // after a finished attempt, a check lost on the network is sent again
+            WWW.NetworkUp = false;
+            try { Do("type couponInput ABCDEFGHIJKL"); Do("click okBtn"); }
+            finally { WWW.NetworkUp = true; }
+            host.Wait(1);
+            Assert.Contains("존재하지 않는 쿠폰입니다.", host.Show());
             Do("click okBtn");
             int gold = D.Gold.data, sent = CouponRequests().Length;
 
