@@ -69,7 +69,7 @@ namespace Host
             var iconBox2 = Ui.Add<Image>("adIconBox2", iconList);
             lib.iconParent = Ui.Obj("adIconItems", iconList).transform;
             var ingame = Ui.Obj("adIngameIcon", canvas, false);
-            Raw(ingame, "adIngameImage").gameObject.AddComponent<Button>().onClick.AddListener(() => l.OpenURL(0));
+            Raw(ingame, "adIngameImage").gameObject.AddComponent<Button>().onClick.AddListener(() => l.OpenURLIngame());
             lib.icon = new[] { iconList, ingame };
             lib.iconImage = new[] { iconBox, iconBox2 };
 

@@ -103,6 +103,7 @@ public class BC21ADLib : MonoBehaviour
     ADType adType;
     ADInfo adInfoFrtMd;
     ADInfo adInfoAlert;
+    ADInfo adInfoIngame;
     AniType aniType = AniType.none;
     ADInfo[] adInfo;
     Vector2 ingameADPos;
@@ -228,7 +229,10 @@ public class BC21ADLib : MonoBehaviour
     {
         // 추가--> 광고 제거 했는지 여부 확인
         if (SA_Singleton<PelraRaPlugin>.Instance.getAdFree())
+        {
             instance.Quit();
+            return;
+        }
         if (SA_Singleton<PelraRaPlugin>.Instance.isUsePelraRa() == false) return;
 
         if (instance.end[(int)orientation].activeSelf ||
@@ -307,10 +311,11 @@ public class BC21ADLib : MonoBehaviour
             {
                 print("STATUS=" + www.responseHeaders["STATUS"]);
             }
-            if (www.error == null && www.texture != null && www.responseHeaders.ContainsKey("STATUS") && www.responseHeaders["STATUS"].Contains("200"))
+            Texture2D tex = www.error == null ? www.texture : null;
+            if (tex != null && www.responseHeaders.ContainsKey("STATUS") && www.responseHeaders["STATUS"].Contains("200"))
             {
-                ri.texture = www.texture;
-                SaveFile(www.texture, fileName);
+                ri.texture = tex;
+                SaveFile(tex, fileName);
             }
 
             www.Dispose();
@@ -356,6 +361,7 @@ public class BC21ADLib : MonoBehaviour
                 code = GetADCode(type, json);
                 break;
             case ADType.ingame:
+                adInfoIngame = null;
                 json = new JSONObject(SA_Singleton<PelraRaPlugin>.Instance.getAppsData());
                 if (json == null || json.list == null)
                 {
@@ -387,6 +393,13 @@ public class BC21ADLib : MonoBehaviour
         if (www.error != null)
         {
             Debug.LogError(www.error);
+            // A front ad that can't be had falls back to the alert ad and the banner, as with no data.
+            if (type == ADType.front)
+            {
+                ReqADAlert();
+                if (useBanner[0])
+                    SA_Singleton<PelraRaPlugin>.Instance.showBannerMain(true, false);
+            }
             yield break;
         }
 
@@ -410,12 +423,12 @@ public class BC21ADLib : MonoBehaviour
             case ADType.icon:
             case ADType.ingame:
             case ADType.end:
-                adInfo = new ADInfo[json["data"].Count];
+                ADInfo[] list = new ADInfo[json["data"].Count];
                 for (int i = 0; i < json["data"].Count; i++)
                 {
                     JSONObject item = json["data"][i];
 
-                    adInfo[i] = new ADInfo(
+                    list[i] = new ADInfo(
                         i, type,
                         item["code"].str, item["package"].str, item["urlSchemes"].str,
                         item["img"][0]["Path"].str,
@@ -425,6 +438,11 @@ public class BC21ADLib : MonoBehaviour
                          item["img"][1]["Path"].str
                     );
                 }
+                // The in-game icon keeps its own entry, so the lobby and exit lists stay whole.
+                if (type == ADType.ingame)
+                    adInfoIngame = list.Length > 0 ? list[0] : null;
+                else
+                    adInfo = list;
                 break;
         }
     }
@@ -489,6 +507,7 @@ public class BC21ADLib : MonoBehaviour
                 NGUIUICameraInput(false);
                 break;
             case ADType.alert:
+                if (adInfoAlert == null) yield break;
                 if (domain != Domain._1SEC)
                 {
                     yield return StartCoroutine(CachingImg(adInfoAlert.imageURL, alert.transform.GetChild(1).GetChild(0).GetComponent<RawImage>()));
@@ -510,7 +529,8 @@ public class BC21ADLib : MonoBehaviour
                 UpdateUIEnd();
                 break;
             case ADType.ingame:
-                yield return StartCoroutine(CachingImg(adInfo[0].imageURL, icon[1].transform.GetChild(0).GetComponent<RawImage>()));
+                if (adInfoIngame == null) yield break;
+                yield return StartCoroutine(CachingImg(adInfoIngame.imageURL, icon[1].transform.GetChild(0).GetComponent<RawImage>()));
                 icon[1].SetActive(true);
                 icon[1].transform.GetChild(0).localPosition = ingameADPos;
                 break;
@@ -697,6 +717,7 @@ public class BC21ADLib : MonoBehaviour
         result.Apply();
 
         var bytes = result.EncodeToPNG();
+        Destroy(result);
         File.WriteAllBytes(cachePath + fileName, bytes);
     }
 
@@ -713,6 +734,13 @@ public class BC21ADLib : MonoBehaviour
     {
         Application.OpenURL(adInfoAlert.link);
         SA_Singleton<PelraRaPlugin>.Instance.appInstallReady(adInfoAlert.code, adInfoAlert.pkgName, ((STType)(int)adInfoAlert.type).ToString());
+    }
+
+    // 인게임 아이콘 선택시
+    public void OpenURLIngame()
+    {
+        Application.OpenURL(adInfoIngame.link);
+        SA_Singleton<PelraRaPlugin>.Instance.appInstallReady(adInfoIngame.code, adInfoIngame.pkgName, ((STType)(int)adInfoIngame.type).ToString());
     }
 
     public void OpenURL(int idx = 0)

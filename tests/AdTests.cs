@@ -172,9 +172,17 @@ namespace Tests
         public void ExitAdListsTheAppsAndItsQuitButtonQuits()
         {
             ToMain();
+            // the in-game icon has its own entry: the lists keep every app
+            BC21ADLib.ReqADIngameIcon(Vector2.zero);
+            host.Wait(1);
+            Assert.True(Lib.icon[1].activeSelf);
+            Do("click adIngameImage");
+            Assert.Equal("A", Android.Installs.Last().Type);
             Do("back");
             Assert.True(Lib.end[0].activeSelf);
             Assert.Equal(4, Lib.endParent[0].childCount);
+            Do("click adEndItems/3");
+            Assert.Contains(Android.Installs, i => i.Code == "APP004");
             Do("click adEndItems/1");
             Assert.Contains(Android.Installs, i => i.Code == "APP002" && i.Package == "com.example.app2");
             Assert.Contains("market://details?id=com.example.app2", Application.OpenedUrls);
