@@ -43,9 +43,8 @@ public class AdpopcornHandler : MonoBehaviour {
 			return;
 		}
 		
-		oldRewardKey = rewardkey;
-		
 		if(point > 0 && BecomeOfferwallAds.Instance.GivePointForUser(point)){
+			oldRewardKey = rewardkey;
 			IgaworksUnityAOS.IgaworksUnityPluginAOS.Adbrix.retention("AdPopcorn", str);
 			IgaworksUnityAOS.IgaworksUnityPluginAOS.Common.didGiveRewardItem(cv, rewardkey);
 			
