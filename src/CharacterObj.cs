@@ -66,18 +66,25 @@ public class CharacterObj : MonoBehaviour
                 {
                     if (prevInfo.Contains(curInfo[i]) == false)
                     {
+                        // The slot's character moving to a later slot moves first, before the load
+                        // frees the slot.
+                        if (prevInfo[i] > -1 && curInfo.IndexOf(prevInfo[i]) > i)
+                        {
+                            moveCharacter(i, curInfo.IndexOf(prevInfo[i]));
+                        }
                         loadCharacter(i, curInfo[i]);
 
                         // A newly loaded character skips the focus animation and jumps to the
-                        // final focus state.
-                        Transform child = this.positions[i].GetChild(0);
+                        // final focus state. It is the slot's last child: a freed wrapper is
+                        // destroyed only at the end of the frame.
+                        Transform child = this.positions[i].GetChild(this.positions[i].childCount - 1);
                         if (child != null)
                         {
                             ColorObj target = child.GetComponent<ColorObj>();
                             target.skipFocusAni = true;
                         }
                     }
-                    else
+                    else if (this.characters[i] == null || this.characters[i].chIdx != curInfo[i])
                     {
                         moveCharacter(prevInfo.IndexOf(curInfo[i]), i);
                     }

@@ -162,6 +162,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ACharacterEnteringWhereAnotherMovesRightKeepsBoth()
+        {
+            ToStory(1, 0);
+            var ch = So.character;
+            var pool = So.characterPool.characterPool;
+            ch.setCharacter(1, 2, -1, 1);
+            host.Wait(1);
+            ch.setCharacter(3, -1, 1, 1);                   // 3 enters on the left as 1 moves right
+            host.Wait(1);
+            Assert.Equal((pool[3], pool[1]), (ch.characters[0], ch.characters[2]));
+            Assert.Same(pool[1], ch.positions[2].GetChild(0).GetComponent<ColorObj>().ch);
+            Assert.True(pool[1].gameObject.activeInHierarchy);
+        }
+
+        [Fact]
         public void NormalChoiceRaisesTheBoysAffectionAndTheAnswerCanBeBought()
         {
             ToStory(1, 2, 0, gold: 300);
