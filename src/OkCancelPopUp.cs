@@ -8,7 +8,7 @@ public class OkCancelPopUp : mLayer {
     public UILabel cancelBtnLabel;
     /// <summary>
     /// The chosen callback is held in OnClose and run in Close, so it fires after EndLayer starts
-    /// closing rather than during the click.
+    /// closing rather than during the click. Each setup replaces both callbacks.
     /// </summary>
     EventDelegate.Callback OnCancel;
     EventDelegate.Callback OnOk;
@@ -25,17 +25,11 @@ public class OkCancelPopUp : mLayer {
         if (cancelBtnLabel != null && cancelText != string.Empty) {
             cancelBtnLabel.text = cancelText;
         }
-        if (okDel != null) {
-            OnOk = okDel;
-        }
-        // okBtn's listeners are cleared in Close so that setting the pop-up up again does not
-        // stack handlers.
+        OnOk = okDel;
+        // Both buttons' listeners are cleared in Close so that setting the pop-up up again does
+        // not stack handlers.
         okBtn.onClick.Add(new EventDelegate(Ok));
-        if (cancelDel != null) {
-            OnCancel = cancelDel;
-        }
-        // cancelBtn's listeners are never cleared in Close, so each setup adds another Cancel
-        // handler.
+        OnCancel = cancelDel;
         cancelBtn.onClick.Add(new EventDelegate(Cancel));
         gameObject.SetActive(true);
     }
@@ -46,6 +40,7 @@ public class OkCancelPopUp : mLayer {
             OnClose = null;
         }
         okBtn.onClick.Clear();
+        cancelBtn.onClick.Clear();
         base.Close();
     }
 

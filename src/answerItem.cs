@@ -34,9 +34,9 @@ public class answerItem : MonoBehaviour
         {
             button.setBtnState(EquipItemManager.ItemState.Sale);
         }
-        // The handler is added on every setItem call, so setting the same row twice makes one
-        // click fire twice.
-        buyBtn.onClick.Add(new EventDelegate(buyBtnClick));
+        // EventDelegate.Add skips a handler already there, so setting the same row twice still
+        // makes one click buy once.
+        EventDelegate.Add(buyBtn.onClick, buyBtnClick);
     }
 
     public void buyBtnClick()

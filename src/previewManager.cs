@@ -32,6 +32,7 @@ public class previewManager : MonoBehaviour
         target = Instantiate(charPrefab);
         charPrefab.gameObject.SetActive(true);
         target.isPreview = true;
+        this.prevChar = target;
         this.curItemID = itemID;
         target.transform.parent = this.obj;
         target.transform.localPosition = new Vector3(0, 0, 0);
