@@ -881,6 +881,7 @@ public class DialogueManager : BCScene
                 Dialogue[dIdx + 1].Ani_2 = 0;
                 nextDialogue();
                 nextDialogue();
+                isBgFade = true;
                 return;
             }
             dIdx++;

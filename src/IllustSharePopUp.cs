@@ -84,6 +84,8 @@ public class IllustSharePopUp : mLayer {
     }
 
     void OnShared() {
+        // A second post of the same illustration pays nothing.
+        if (Singleton<DataTable>.Instance.SharedIllust.ContainsItem(illustName)) return;
         GoldManager.gainGold(rewardGold, true);
         Singleton<DataTable>.Instance.SharedIllust.addItem(illustName);
         Singleton<MasterPopUpManager>.Instance.openToastpopup(string.Format("+{0} 골드", rewardGold));

@@ -134,7 +134,7 @@ public class lookList : MonoBehaviour
     }
 
     /// <summary>
-    /// Acts only while in "previewOn". If normalizedTime is still below the clip length, it fires
+    /// Acts only while in "previewOn". While its clip still plays (normalizedTime below 1), it fires
     /// the "Off" trigger; otherwise it jumps straight to "previewOff".
     /// </summary>
     void ClosePreview()
@@ -142,7 +142,7 @@ public class lookList : MonoBehaviour
         AnimatorStateInfo info = this.charAnim.GetCurrentAnimatorStateInfo(0);
         if (info.IsName("previewOn"))
         {
-            if (this.charAnim.GetCurrentAnimatorStateInfo(0).length > this.charAnim.GetCurrentAnimatorStateInfo(0).normalizedTime)
+            if (this.charAnim.GetCurrentAnimatorStateInfo(0).normalizedTime < 1)
             {
                 this.charAnim.SetTrigger("Off");
             }

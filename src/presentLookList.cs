@@ -89,9 +89,6 @@ public class presentLookList : lookList
 
     void OnItemBuy(string itemID)
     {
-        // Set before equipping so EquipItem skips its own look-change popup; Logic opens the share
-        // popup for a purchase instead.
-        this.isShare = true;
         int targetIdx = -1;
         for (int i = 0; i < this.items.Count; i++)
         {
@@ -108,6 +105,9 @@ public class presentLookList : lookList
             return;
         }
 
+        // Set before equipping so EquipItem skips its own look-change popup; Logic opens the share
+        // popup for a purchase instead.
+        this.isShare = true;
         EquipItem(targetIdx, itemID);
     }
 
