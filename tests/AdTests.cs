@@ -1,4 +1,4 @@
-// Issue 12: the in-house ads (BC21ADLib, PelraRaPlugin and the ad library's stand-in, the ad server), through the host.
+// The in-house ads (BC21ADLib, PelraRaPlugin and the ad library's stand-in, the ad server), through the host.
 using System.IO;
 using System.Linq;
 using Host;

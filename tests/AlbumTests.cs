@@ -1,4 +1,4 @@
-// Jobs 14–16 (album, puzzle collection, illustration sharing), through the host.
+// The album, the puzzle collection and illustration sharing, through the host.
 using System.IO;
 using System.Linq;
 using Host;

@@ -1,4 +1,4 @@
-// Issue 11: resource download — the bundle tables, the cache check, downloads behind the loading popup or in the
+// Resource download — the bundle tables, the cache check, downloads behind the loading popup or in the
 // resource scene, retries, and the images that come from bundles (BundleTest and Manage2DSprite included).
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 10: gold, the charge popup, in-app purchases, settings and developer mode, through the host.
+// Gold, the charge popup, in-app purchases, settings and developer mode, through the host.
 using System;
 using System.Linq;
 using Host;

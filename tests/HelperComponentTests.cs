@@ -1,4 +1,4 @@
-// Job 27 (AES256Cipher) and job 28 (helper components), driven through the engine stand-in's frames and Animator.
+// AES256Cipher and the helper components, driven through the engine stand-in's frames and Animator.
 using System.Linq;
 using UnityEngine;
 using Xunit;

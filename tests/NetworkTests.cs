@@ -1,4 +1,4 @@
-// Issue 5: daily attendance gold (the time server's clock decides) and coupons against the coupon server, through the host.
+// Daily attendance gold (the time server's clock decides) and coupons against the coupon server, through the host.
 using System;
 using System.Linq;
 using Host;

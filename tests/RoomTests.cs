@@ -1,4 +1,4 @@
-// Issue 7: tutorial, my room, look shop and affection check, through the host.
+// The tutorial, my room, look shop and affection check, through the host.
 using System;
 using System.Linq;
 using Host;

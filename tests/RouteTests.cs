@@ -1,4 +1,4 @@
-// Issue 8: boy select, date map, festival and endings, played from my room's start button as a returning player.
+// Boy select, date map, festival and endings, played from my room's start button as a returning player.
 using System;
 using System.Linq;
 using Host;
@@ -28,7 +28,7 @@ namespace Tests
             Dismiss();
         }
 
-        /// <summary>Closes what my room puts up that is not this issue's: the mid ad, the premium and review offers.</summary>
+        /// <summary>Closes what my room puts up that these tests don't play: the mid ad, the premium and review offers.</summary>
         void Dismiss()
         {
             for (int i = 0; i < 8; i++)

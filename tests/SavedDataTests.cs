@@ -1,4 +1,4 @@
-// Job 26: saved data survives a restart (DataTable's typed values, kept by the engine stand-in's PlayerPrefs file).
+// Saved data survives a restart (DataTable's typed values, kept by the engine stand-in's PlayerPrefs file).
 using Xunit;
 
 namespace Tests

@@ -1,4 +1,4 @@
-// Job 1 (start: base scene → intro → main), through the host.
+// The start (base scene → intro → main), through the host.
 using System.Linq;
 using Host;
 using StandIns;

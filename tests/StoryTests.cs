@@ -1,5 +1,5 @@
-// Jobs 3–6 (issue 6): the story cover, the prologue and the story scene (rows, effects, choices, skip, leaving and
-// restoring); issue 4's check that a normal, a date and an ending story load and play to their end.
+// The story cover, the prologue and the story scene (rows, effects, choices, skip, leaving and
+// restoring); a check that a normal, a date and an ending story load and play to their end.
 using System.Linq;
 using Host;
 using UnityEngine;
