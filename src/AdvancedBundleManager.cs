@@ -319,7 +319,7 @@ public class AdvancedBundleManager : Singleton<AdvancedBundleManager>
 			{
 				// Bundles download one at a time. Already loaded ones are skipped, so a retry
 				// fetches only the missing ones.
-				yield return StartCoroutine(AssetBundleManager.Instance.downloadAssetBundle(getBundleUrl(buildStates[i].bundleName, buildStates[i].version), buildStates[i].version, (uint)0));
+				yield return StartCoroutine(AssetBundleManager.Instance.downloadAssetBundle(getBundleUrl(buildStates[i].bundleName, buildStates[i].version), buildStates[i].version, 0u));
 			}
 		}
 

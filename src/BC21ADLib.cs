@@ -585,7 +585,7 @@ public class BC21ADLib : MonoBehaviour
             case ADType.end:
                 if (domain != Domain._1SEC)
                 {
-                    if ((int)orientation == 0)
+                    if (orientation == Orientation.portrait)
                     {
                         endPortImage[0].sprite = Resources.Load<Sprite>(domainResPath + "/endpopup_box");
                         endPortImage[1].sprite = Resources.Load<Sprite>(domainResPath + "/btn_endpopup_cancel");
@@ -726,27 +726,27 @@ public class BC21ADLib : MonoBehaviour
     public void OpenURLFrtMd()
     {
         Application.OpenURL(adInfoFrtMd.link);
-        SA_Singleton<PelraRaPlugin>.Instance.appInstallReady(adInfoFrtMd.code, adInfoFrtMd.pkgName, ((STType)(int)adInfoFrtMd.type).ToString());
+        SA_Singleton<PelraRaPlugin>.Instance.appInstallReady(adInfoFrtMd.code, adInfoFrtMd.pkgName, ((STType)adInfoFrtMd.type).ToString());
     }
 
     // 리얼타임 알림 다이얼놀 예 선택시
     public void OpenURLAlert()
     {
         Application.OpenURL(adInfoAlert.link);
-        SA_Singleton<PelraRaPlugin>.Instance.appInstallReady(adInfoAlert.code, adInfoAlert.pkgName, ((STType)(int)adInfoAlert.type).ToString());
+        SA_Singleton<PelraRaPlugin>.Instance.appInstallReady(adInfoAlert.code, adInfoAlert.pkgName, ((STType)adInfoAlert.type).ToString());
     }
 
     // 인게임 아이콘 선택시
     public void OpenURLIngame()
     {
         Application.OpenURL(adInfoIngame.link);
-        SA_Singleton<PelraRaPlugin>.Instance.appInstallReady(adInfoIngame.code, adInfoIngame.pkgName, ((STType)(int)adInfoIngame.type).ToString());
+        SA_Singleton<PelraRaPlugin>.Instance.appInstallReady(adInfoIngame.code, adInfoIngame.pkgName, ((STType)adInfoIngame.type).ToString());
     }
 
     public void OpenURL(int idx = 0)
     {
         Application.OpenURL(adInfo[idx].link);
-        SA_Singleton<PelraRaPlugin>.Instance.appInstallReady(adInfo[idx].code, adInfo[idx].pkgName, ((STType)(int)adInfo[idx].type).ToString());
+        SA_Singleton<PelraRaPlugin>.Instance.appInstallReady(adInfo[idx].code, adInfo[idx].pkgName, ((STType)adInfo[idx].type).ToString());
     }
 
     public void NGUIUICameraInput(bool on)

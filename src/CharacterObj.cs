@@ -152,7 +152,7 @@ public class CharacterObj : MonoBehaviour
         skipSetMask[pos] = false;
 
         freeCharacter(pos);
-        ColorObj target = Instantiate(this.cObj) as ColorObj;
+        ColorObj target = Instantiate(this.cObj);
         target.transform.parent = this.positions[pos];
         target.transform.localPosition = new Vector3(0f, 0f, 0f);
         target.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -8,12 +8,12 @@ public class Charisma : MonoBehaviour
 	public void setCharisma(int charisma) {
 		// For example, 57 gives 0.57 and "57%". The label is capped at 100%, but the bar value is
 		// not.
-		float r = ((float)charisma/100f);
+		float r = charisma/100f;
 		if(progress != null) {
 			progress.value = r;
 		}
 		
-		percent.text = Mathf.Min ((float)100, Mathf.Round(r*100)) + "%";
+		percent.text = Mathf.Min (100f, Mathf.Round(r*100)) + "%";
 	}
 	
 	void OnEnable() {

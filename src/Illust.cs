@@ -61,7 +61,7 @@ public class Illust : MonoBehaviour
                     po = Resources.Load<Transform>(illustCommonPath + resName);
                 }
                 
-                illust = Instantiate(po) as Transform;
+                illust = Instantiate(po);
                 break;
             case ResType.minicut:
                 

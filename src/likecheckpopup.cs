@@ -19,7 +19,7 @@ public class likecheckpopup : mLayer {
         int totalPer = 50;
 
         // Total charisma over 100 is shown as a percent capped at 100, for example 135 gives 100%.
-        float per = ShopManager.Instance.getTotalCharisma() / (float)100.0f;
+        float per = ShopManager.Instance.getTotalCharisma() / 100.0f;
         totalPer = Mathf.Min(100, (int)(per * 100));
         percentLabel.text = string.Format("매력도 {0}%", totalPer);
 

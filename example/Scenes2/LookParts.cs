@@ -38,7 +38,7 @@ namespace Host
         public static EquipCharacter Character(GameObject parent, string name, int chIdx, bool preview)
         {
             var asset = Resources.Load<GameObject>(DataTable.chPrefabCommonPath + DataTable.chPrefabName[chIdx]);
-            var go = (GameObject)UnityEngine.Object.Instantiate(asset);
+            var go = UnityEngine.Object.Instantiate(asset);
             go.name = name;
             go.transform.SetParent(parent.transform, false);
             method.ChangeLayersRecursively(go.transform, LayerMask.LayerToName(parent.layer));

@@ -44,7 +44,7 @@ namespace Host
             var illust = Resources.Load<GameObject>("PopUp/illustsharepopup");
             if (illust != null)
             {
-                var go = (GameObject)Object.Instantiate(illust);
+                var go = Object.Instantiate(illust);
                 go.name = "illustSharePopup";
                 go.transform.SetParent(root.transform, false);
                 method.ChangeLayersRecursively(go.transform, "scene");
