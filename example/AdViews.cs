@@ -37,22 +37,21 @@ namespace Host
             var canvas = Ui.Obj("ADCanvas", baseRoot);
             var lib = Ui.Add<BC21ADLib>("BC21ADLib", canvas);
             lib.cs = canvas.AddComponent<CanvasScaler>();
-            var l = lib;
 
             lib.front = Ui.Obj("adFront", canvas, false);
-            Raw(lib.front, "adFrontImage").gameObject.AddComponent<Button>().onClick.AddListener(() => l.OpenURLFrtMd());
-            UButton(lib.front, "adFrontClose", () => l.CloseADFront());
+            Raw(lib.front, "adFrontImage").gameObject.AddComponent<Button>().onClick.AddListener(() => lib.OpenURLFrtMd());
+            UButton(lib.front, "adFrontClose", () => lib.CloseADFront());
 
             lib.mid = Ui.Obj("adMid", canvas, false);
-            Raw(lib.mid, "adMidImage").gameObject.AddComponent<Button>().onClick.AddListener(() => l.OpenURLFrtMd());
-            lib.midImage = new[] { UButton(lib.mid, "adMidClose", () => l.CloseADMid()).GetComponent<Image>() };
+            Raw(lib.mid, "adMidImage").gameObject.AddComponent<Button>().onClick.AddListener(() => lib.OpenURLFrtMd());
+            lib.midImage = new[] { UButton(lib.mid, "adMidClose", () => lib.CloseADMid()).GetComponent<Image>() };
 
             lib.alert = Ui.Obj("adAlert", canvas, false);
             var alertBox = Ui.Add<Image>("adAlertBox", lib.alert);
             var alertImg = Ui.Obj("adAlertImage", lib.alert);
             Raw(alertImg, "image");
-            var alertOk = UButton(lib.alert, "adAlertOk", () => { l.OpenURLAlert(); l.alert.SetActive(false); l.NGUIUICameraInput(true); });
-            var alertCancel = UButton(lib.alert, "adAlertCancel", () => { l.alert.SetActive(false); l.NGUIUICameraInput(true); });
+            var alertOk = UButton(lib.alert, "adAlertOk", () => { lib.OpenURLAlert(); lib.alert.SetActive(false); lib.NGUIUICameraInput(true); });
+            var alertCancel = UButton(lib.alert, "adAlertCancel", () => { lib.alert.SetActive(false); lib.NGUIUICameraInput(true); });
             lib.alertImage = new[] { alertBox, alertCancel.GetComponent<Image>(), alertOk.GetComponent<Image>() };
             lib.textAlert = new[] { Txt(lib.alert, "adAlertName"), Txt(lib.alert, "adAlertContent") };
 
@@ -60,8 +59,8 @@ namespace Host
             Ui.Obj("box", lib.alert1sec);
             var a1 = Ui.Obj("adAlert1secImage", lib.alert1sec);
             Raw(Ui.Obj("frame", a1), "image");
-            UButton(lib.alert1sec, "adAlert1secOk", () => { l.OpenURLAlert(); l.alert1sec.SetActive(false); l.NGUIUICameraInput(true); });
-            UButton(lib.alert1sec, "adAlert1secCancel", () => { l.alert1sec.SetActive(false); l.NGUIUICameraInput(true); });
+            UButton(lib.alert1sec, "adAlert1secOk", () => { lib.OpenURLAlert(); lib.alert1sec.SetActive(false); lib.NGUIUICameraInput(true); });
+            UButton(lib.alert1sec, "adAlert1secCancel", () => { lib.alert1sec.SetActive(false); lib.NGUIUICameraInput(true); });
             lib.textAlert1sec = new[] { Txt(lib.alert1sec, "adAlert1secName"), Txt(lib.alert1sec, "adAlert1secContent") };
 
             var iconList = Ui.Obj("adIconList", canvas, false);
@@ -69,7 +68,7 @@ namespace Host
             var iconBox2 = Ui.Add<Image>("adIconBox2", iconList);
             lib.iconParent = Ui.Obj("adIconItems", iconList).transform;
             var ingame = Ui.Obj("adIngameIcon", canvas, false);
-            Raw(ingame, "adIngameImage").gameObject.AddComponent<Button>().onClick.AddListener(() => l.OpenURLIngame());
+            Raw(ingame, "adIngameImage").gameObject.AddComponent<Button>().onClick.AddListener(() => lib.OpenURLIngame());
             lib.icon = new[] { iconList, ingame };
             lib.iconImage = new[] { iconBox, iconBox2 };
 
@@ -82,7 +81,7 @@ namespace Host
                 var end = Ui.Obj(o == 0 ? "adEnd" : "adEndLand", canvas, false);
                 var box = Ui.Add<Image>("adEndBox", end);
                 var cancel = UButton(end, "adEndCancel", () => BC21ADLib.ReqADEnd());
-                var quit = UButton(end, "adEndQuit", () => l.Quit());
+                var quit = UButton(end, "adEndQuit", () => lib.Quit());
                 lib.endParent[o] = Ui.Obj("adEndItems", end).transform;
                 lib.endGraphicImage[o] = Raw(end, "adEndGraphic");
                 lib.endGraphicImage[o].gameObject.AddComponent<Button>();
@@ -98,7 +97,7 @@ namespace Host
             {
                 var end = Ui.Obj(o == 0 ? "adEnd1sec" : "adEnd1secLand", canvas, false);
                 UButton(end, "adEnd1secCancel", () => BC21ADLib.ReqADEnd());
-                UButton(end, "adEnd1secQuit", () => l.Quit());
+                UButton(end, "adEnd1secQuit", () => lib.Quit());
                 lib.endParent1sec[o] = Ui.Obj("adEnd1secItems", end).transform;
                 lib.end1sec[o] = end;
             }

@@ -77,8 +77,6 @@ public class CouponPopUp : mLayer {
         if (code.Length == 14) {
             string itemID = "110002";
             int price = 3000;
-            itemID = "110002";
-	        price = 3000;
 
             int goldAmount = price;
             // If the outfit is not owned yet, it goes through the normal buy flow and is then
@@ -124,8 +122,7 @@ public class CouponPopUp : mLayer {
                     if ( www.error == null ) {
                         yield return  (new WaitForSeconds(0.1f));
                         string result = www.text;
-                        string jsonResult = result;
-                        JSONObject jsonObj = new JSONObject(jsonResult);
+                        JSONObject jsonObj = new JSONObject(result);
                         
                         if (jsonObj.GetField("meta").GetField("code").n == 200) {
                             string useResultCode = jsonObj.GetField("response").GetField("useResultCode").str;
@@ -188,8 +185,7 @@ public class CouponPopUp : mLayer {
                     if ( www.error == null ) {
                             yield return  (new WaitForSeconds(0.1f));
                             string result = www.text;
-                            string jsonResult = result;
-                            JSONObject jsonObj = new JSONObject(jsonResult);
+                            JSONObject jsonObj = new JSONObject(result);
                             // Unlike useCheck, a non-200 meta code here does not set mIsSuccess,
                             // so the toast is shown and the request is retried.
                             if (jsonObj.GetField("meta").GetField("code").n == 200) {
@@ -268,8 +264,7 @@ public class CouponPopUp : mLayer {
                     if ( www.error == null ) {
                         yield return  (new WaitForSeconds(0.1f));
                         string result = www.text;
-                        string jsonResult = result;
-                        JSONObject jsonObj = new JSONObject(jsonResult);
+                        JSONObject jsonObj = new JSONObject(result);
                             
                         if (jsonObj.GetField("meta").GetField("code").n == 200) {
                             // The reward is granted before mIsSuccess is set. If getReward throws,

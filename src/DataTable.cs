@@ -46,12 +46,10 @@ public class DataTable : Singleton<DataTable>
 
 	public int getChIndexByName( string name)
 	{
-		string test = name;
-
 		if( name == string.Empty )
 			return -1;
 
-		return Instance.CharactersName.IndexOf( test );
+		return Instance.CharactersName.IndexOf( name );
 	}
 
 	public string getChName( int chIdx )

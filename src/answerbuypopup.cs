@@ -13,7 +13,6 @@ public class answerbuypopup : mLayer {
     /// Assumes ShopManager.answerData has at least as many entries as items.
     /// </summary>
     void Init() {
-        method initObj = new method();
         for (int i = 0; i < items.Length; i++) {
             items[i].setItem(Singleton<ShopManager>.Instance.answerData[i]);
         }

@@ -8,8 +8,7 @@ public class blinkManage : StateMachineBehaviour
 	// OnStateEnter is called when a transition starts and the state machine starts to evaluate this state
 	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		float inverse1 = Random.Range(min, max  );
-		animator.speed = 1f / inverse1;
+		animator.speed = 1f / Random.Range(min, max  );
 	}
 	
 	override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)

@@ -265,8 +265,7 @@ public class mainManager : BCScene
     // 정보 체크
     void InitCheck()
     {
-        AdvancedBundleManager.ProcessState State = Singleton<AdvancedBundleManager>.Instance.nowState;
-        switch (State)
+        switch (Singleton<AdvancedBundleManager>.Instance.nowState)
         {
             case AdvancedBundleManager.ProcessState.NotInit:
                 StartCoroutine(retryInitCheck());

@@ -82,7 +82,6 @@ public class presentLookList : lookList
         base.OnItemBuyBtnClick(from);
 
         presentLookItem target = from as presentLookItem;
-        int targetIdx = this.items.IndexOf(target);
 
         logic.BuyItem(target.ItemInfo);
     }
