@@ -264,8 +264,8 @@ namespace Host
 
         public static IEnumerable<string> OpenLayers()
         {
-            var scene = UnityEngine.Object.FindObjectsOfType<BCScene>();
-            return scene.SelectMany(s => s.Layers).Where(l => l && l.gameObject.activeInHierarchy).Select(l => l.name.Replace("(Clone)", ""));
+            var scenes = UnityEngine.Object.FindObjectsOfType<BCScene>();
+            return scenes.SelectMany(s => s.Layers).Where(l => l && l.gameObject.activeInHierarchy).Select(l => l.name.Replace("(Clone)", ""));
         }
 
         public static string GoldText() => DataTable.Instance.Gold.data.ToString("N0", CultureInfo.InvariantCulture);

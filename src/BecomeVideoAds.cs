@@ -50,13 +50,13 @@ public class BecomeVideoAds : MonoBehaviour {
 	public void showVideo()
 	{
 		if (Advertisement.IsReady()) {
-			var options2 = new ShowOptions();
-			options2.resultCallback = (result) => {
+			var options = new ShowOptions();
+			options.resultCallback = (result) => {
 				if (result == ShowResult.Finished) {
 					if(BecomeVideoAdsFinished != null) BecomeVideoAdsFinished();
 				}
 			};
-			Advertisement.Show (options: options2);
+			Advertisement.Show (options: options);
 		}
 		else if (AdColony.IsVideoAvailable(AdColony_ZoneId)){
 			AdColony.ShowV4VC(false, AdColony_ZoneId);
@@ -66,14 +66,14 @@ public class BecomeVideoAds : MonoBehaviour {
 	public void showUnityAd()
 	{
 		if (Advertisement.IsReady()) {
-			var options2 = new ShowOptions();
-			options2.resultCallback = (result) => {
+			var options = new ShowOptions();
+			options.resultCallback = (result) => {
 				if (result == ShowResult.Finished) {
 					if(BecomeVideoAdsFinished != null) BecomeVideoAdsFinished();
 				}
 			};
 
-			Advertisement.Show(options: options2);
+			Advertisement.Show(options: options);
 		}
 	}
 

@@ -38,12 +38,12 @@ public class DialogueManager : BCScene
 
     private float dialogueDelay = 0.1f;
 
-    private static EventDelegate.Callback ars;
+    private static EventDelegate.Callback onEndDialogue;
 
     public static event EventDelegate.Callback OnEndDialogue
     {
-        add { ars += value; }
-        remove { ars -= value; }
+        add { onEndDialogue += value; }
+        remove { onEndDialogue -= value; }
     }
 
     private int targetBIdx
@@ -79,7 +79,7 @@ public class DialogueManager : BCScene
         // finished and no reward popup runs.
         Singleton<MasterPopUpManager>.Instance.openOkCancelPopUp("잠깐만요, 탐정님!\n중간에 나가면\n스토리가 완료 되지 않아요.\n\n그래도 나가실건가요?", null, "아니", "응", () =>
         {
-            ars = null;
+            onEndDialogue = null;
             nextScene = SceneList.none;
             base.EndScene();
         });
@@ -253,10 +253,10 @@ public class DialogueManager : BCScene
 
             // The end callbacks run once and are then cleared, so a second end never plays them
             // again.
-            if (ars != null)
+            if (onEndDialogue != null)
             {
-                ars();
-                ars = null;
+                onEndDialogue();
+                onEndDialogue = null;
             }
             // Leaves the scene now only when no layer is open; otherwise RemoveLayer leaves once
             // the last layer closes.
@@ -535,19 +535,19 @@ public class DialogueManager : BCScene
 
         // Only a value above the one before wins, so ties keep the earlier choice and all zero
         // values give choice 0. For values 2, 5, 5 the answer is choice 1.
+        int maxIdx = 0;
         int maxValue = 0;
-        int moreValue = 0;
 
         for (int i = 0; i < values.Length; i++)
         {
-            if (values[i] > moreValue)
+            if (values[i] > maxValue)
             {
-                maxValue = i;
-                moreValue = values[i];
+                maxIdx = i;
+                maxValue = values[i];
             }
         }
 
-        NormalChoice.setChoice(texts, maxValue);
+        NormalChoice.setChoice(texts, maxIdx);
     }
 
     /// <summary>
@@ -704,7 +704,7 @@ public class DialogueManager : BCScene
             // The target is copied now so the end callback uses the value of this moment, not a
             // later one.
             int bIdx = targetBIdx;
-            ars += () =>
+            onEndDialogue += () =>
                 {
                     Debug.Log("targetBIdx : " + bIdx);
                     Singleton<DataTable>.Instance.IsAlbumUnLock[bIdx, 0] = true;

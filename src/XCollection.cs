@@ -41,7 +41,7 @@ public class xcollection : BCScene
     void Init()
     {
         method memethod = new method();
-        bool flag = true;
+        bool isAllReveal = true;
         // veils, puzzles, puzzleItemAnims, IsEnding and IsUnlockPuzzle share the index i. Each
         // needs at least veils.Length entries.
         for(int i = 0; i < veils.Length; i++)
@@ -51,7 +51,7 @@ public class xcollection : BCScene
             bool isReveal = Singleton<DataTable>.Instance.IsEnding[i];
             if(!isReveal)
             {
-                flag = false;
+                isAllReveal = false;
             }
             veils[i].SetActive(!isReveal);
 			puzzles[i].gameObject.SetActive(isReveal);
@@ -65,7 +65,7 @@ public class xcollection : BCScene
 
         }
         // Shown only when every ending has been reached. With no veils at all, it is shown.
-        bigPictureBtn.SetActive(flag);
+        bigPictureBtn.SetActive(isAllReveal);
 
         pzInfo = XmlParser.Read<PuzzleInfo>(commonXmlPath + "puzzle_info");
     }

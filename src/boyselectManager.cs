@@ -139,14 +139,14 @@ public class boyselectManager : BCScene
 	{
 		
 		List<SelectPopupInfo> list = XmlParser.Read<SelectPopupInfo>(string.Format("{0}popupdata{1}", commonXmlPath, (bIDx+1)), false);
-		int popupPopupDataRow = 0;
+		int popupDataRow = 0;
 		string popupName = "popup_c_picture" + (bIDx + 1);
 		
 		bool isAbleToOpen;
 		switch(type)
 		{
 		case myroomManager.GameState.Normal:
-			popupPopupDataRow = DataTable.Instance.Episode.data - 1;
+			popupDataRow = DataTable.Instance.Episode.data - 1;
 		
 			if(DataTable.Instance.IsCharacterLock[bIDx] == true)
 			{
@@ -155,9 +155,9 @@ public class boyselectManager : BCScene
 			else
 			{
 				MasterPopUpManager.Instance.openBoyselectpopup(
-					list[popupPopupDataRow].ment, 
+					list[popupDataRow].ment, 
 					popupName, 
-					list[popupPopupDataRow].text, 
+					list[popupDataRow].text, 
 					goStory);
 			}
 			
@@ -165,7 +165,7 @@ public class boyselectManager : BCScene
 			
 			break;
 		case myroomManager.GameState.Ending:
-			popupPopupDataRow = list.Count -1;
+			popupDataRow = list.Count -1;
 			
 			
 			isAbleToOpen = isPossibleEnding[bIDx]
@@ -173,9 +173,9 @@ public class boyselectManager : BCScene
 			if(isAbleToOpen)
 			{
 				MasterPopUpManager.Instance.openBoyselectpopup(
-					list[popupPopupDataRow].ment, 
+					list[popupDataRow].ment, 
 					popupName, 
-					list[popupPopupDataRow].text, 
+					list[popupDataRow].text, 
 					goEndingStory);
 			}
 			else 

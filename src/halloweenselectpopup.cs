@@ -60,11 +60,11 @@ public class halloweenselectpopup : mLayer
             int charID = i + 1;
             names[i].text = Singleton<DataTable>.Instance.getChName(charID);
             pictures[i].spriteName = "popup_c_picture" + charID;
-            UIButton equipButton = items[i].buyBtn.GetComponent<UIButton>();
-            method.setBtnEvent(equipButton, this, "buyBtnClick", items[i], typeof(ItemButtonManager));
+            UIButton buyButton = items[i].buyBtn.GetComponent<UIButton>();
+            method.setBtnEvent(buyButton, this, "buyBtnClick", items[i], typeof(ItemButtonManager));
 
-            UIButton unequipButton = items[i].UnEquipBtn.GetComponent<UIButton>();
-            method.setBtnEvent(unequipButton, this, "enterBtnClick", items[i], typeof(ItemButtonManager));
+            UIButton enterButton = items[i].UnEquipBtn.GetComponent<UIButton>();
+            method.setBtnEvent(enterButton, this, "enterBtnClick", items[i], typeof(ItemButtonManager));
 
 
 
@@ -90,9 +90,9 @@ public class halloweenselectpopup : mLayer
                 priceLabels[i].text = lookMeta.item.price.ToString();
 
                 //구매한걸 확인
-                bool isLock = DataTable.Instance.ItemBuyList.ContainsItem(lookMeta.field.ID);
+                bool isBought = DataTable.Instance.ItemBuyList.ContainsItem(lookMeta.field.ID);
 
-                if (isLock)
+                if (isBought)
                 {
                     items[i].setBtnState(EquipItemManager.ItemState.Equip);
                     locks[i].SetActive(false);

@@ -51,14 +51,14 @@ public class itembuycheckpopup : mLayer
                 charismaLabel.text = "+" + bItemData.field.charisma;
                 break;
             case ShopManager.ITEMTYPE.DateLook: //데이트룩일 경우
-                var cItemData = Singleton<ShopManager>.Instance.getDateLookData(itemID);
-                setItembuycheckpopup(cItemData, OnClick);
+                var dItemData = Singleton<ShopManager>.Instance.getDateLookData(itemID);
+                setItembuycheckpopup(dItemData, OnClick);
 
                 heartObj.SetActive(true);
                 chIcon.gameObject.SetActive(true);
                 charismaObj.SetActive(false);
-                chIcon.spriteName = "p06_c_box_" + cItemData.field.targetChIdx;
-                heartLabel.text = "+" + cItemData.field.likePoint;
+                chIcon.spriteName = "p06_c_box_" + dItemData.field.targetChIdx;
+                heartLabel.text = "+" + dItemData.field.likePoint;
                 break;
 
             case ShopManager.ITEMTYPE.PresentLook:
