@@ -201,8 +201,8 @@ public class DataTable : Singleton<DataTable>
 	{
 		public bool this[int idx]
 		{
-			get	{ return DataTable.Instance.IsAlbumUnLock[idx,2]; }
-			set	{ DataTable.Instance.IsAlbumUnLock[idx,2] = value ; }
+			get	{ return DataTable.Instance.IsAlbumUnLock[idx,(int)albumManager.Logic.AlbumType.ending]; }
+			set	{ DataTable.Instance.IsAlbumUnLock[idx,(int)albumManager.Logic.AlbumType.ending] = value ; }
 		}
 	}
 	public IsEndingClass IsEnding = new IsEndingClass();

@@ -61,7 +61,7 @@ public class DevelopModeManager : MonoBehaviour
     public void UnlockAlbumBtnClick()
     {
         // This unlocks a fixed 5 by 3 grid, which assumes IsAlbumUnLock is at least that size.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < DataTable.TargetBoyCount; i++)
             for (int j = 0; j < 3; j++)
                 Singleton<DataTable>.Instance.IsAlbumUnLock[i, j] = true;
     }

@@ -505,7 +505,7 @@ public class DialogueManager : BCScene
         {
             return BranchType.PayChoice;
         }
-        else if (data.Ani_1 == 1 || data.Ani_2 == 1)
+        else if (data.Ani_1 == (int)DIRECT.minicut || data.Ani_2 == (int)DIRECT.minicut)
         {
             return BranchType.Minicut;
         }
@@ -597,7 +597,7 @@ public class DialogueManager : BCScene
 
         // Affection is only given for a story target from 0 to 4; the score is added with that
         // index and the heart uses it plus one as the character index.
-        if (targetBIdx > -1 && targetBIdx < 5)
+        if (targetBIdx > -1 && targetBIdx < DataTable.TargetBoyCount)
         {
             Singleton<DataTable>.Instance.BoyLikeScores.addPoint(targetBIdx, values[idx]);
             likeUpAni(values[idx], targetBIdx + 1);
@@ -707,7 +707,7 @@ public class DialogueManager : BCScene
             onEndDialogue += () =>
                 {
                     Debug.Log("targetBIdx : " + bIdx);
-                    Singleton<DataTable>.Instance.IsAlbumUnLock[bIdx, 0] = true;
+                    Singleton<DataTable>.Instance.IsAlbumUnLock[bIdx, (int)albumManager.Logic.AlbumType.minicut] = true;
                     Singleton<MasterPopUpManager>.Instance.openIllustSharePopUp(MinicutName, null, Illust.ResType.minicut);
                 };
         }

@@ -132,9 +132,9 @@ public class basicLookList : lookList {
     {
         base.OnItemUnEquipBtnClick(from);
 
-        // Unequipping sets character 0 to the fixed look "110001" rather than leaving it without a
+        // Unequipping sets character 0 to the default look rather than leaving it without a
         // look.
-        Singleton<CharacterLookManager>.Instance.lookChangeByID(0, "110001");
+        Singleton<CharacterLookManager>.Instance.lookChangeByID(0, DataTable.DefaultLookID);
         ItemStateUpdate();
     }
 

@@ -26,7 +26,7 @@ public class boyselectManager : BCScene
 	public boySelectItem[] selectItems;
 	
 	Logic logic;
-	bool[] isPossibleEnding = new bool[5];
+	bool[] isPossibleEnding = new bool[DataTable.TargetBoyCount];
 	myroomManager.GameState type;
 	
 	protected override void Awake()

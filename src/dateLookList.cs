@@ -75,8 +75,8 @@ public class dateLookList : lookList
     {
         base.OnItemUnEquipBtnClick(from);
 
-        // Unequipping falls back to the look ID "110001" instead of clearing the slot.
-        Singleton<CharacterLookManager>.Instance.lookChangeByID(0, "110001");
+        // Unequipping falls back to the default look instead of clearing the slot.
+        Singleton<CharacterLookManager>.Instance.lookChangeByID(0, DataTable.DefaultLookID);
         ItemStateUpdate();
     }
 

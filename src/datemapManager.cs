@@ -129,7 +129,7 @@ public class datemapManager : BCScene {
                     // 결과팝업
                     Singleton<MasterPopUpManager>.Instance.openDateresultpopup(SpDateResultData[idx], null);
                     //앨범 해금
-                    Singleton<DataTable>.Instance.IsAlbumUnLock[idx, 1] = true;
+                    Singleton<DataTable>.Instance.IsAlbumUnLock[idx, (int)albumManager.Logic.AlbumType.spDate] = true;
                     // 잠금해제 이미지 보여주기
                     Singleton<MasterPopUpManager>.Instance.openIllustSharePopUp(SpDateIllust[idx].ment, null);
                     // 오퍼월
@@ -152,7 +152,7 @@ public class datemapManager : BCScene {
             // Kept before the switch so the flow state is already saved when the scene change
             // starts.
             if (!isAlbum)
-                Singleton<DataTable>.Instance.FlowState.data = 2;
+                Singleton<DataTable>.Instance.FlowState.data = (int)DataTable.STORY_GameState.Date;
             switch (type)
             {
                 case DateType.Normal:

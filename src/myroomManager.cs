@@ -225,7 +225,7 @@ public class myroomManager : BCScene
                     DialogueManager.OnEndDialogue += 
                         () =>
                         {
-                            Singleton<DataTable>.Instance.FlowState.data = 1;
+                            Singleton<DataTable>.Instance.FlowState.data = (int)FlowState.Choice;
                             BecomeOfferwallAds.Instance.sendFirstTimeExperience(string.Format("공통 에피소드 {0} 종료", episode));
                     };
                     DialogueManager.nextScene = SceneList.boyselect;
@@ -297,7 +297,7 @@ public class myroomManager : BCScene
                     DialogueManager.OnEndDialogue += 
                         () =>
                         {
-                            Singleton<DataTable>.Instance.FlowState.data = 1;
+                            Singleton<DataTable>.Instance.FlowState.data = (int)FlowState.Choice;
                     };
                     BCSceneManager.Instance.Action(BCSceneManager.ACTION.ACTION_PUSH, SceneList.story.ToString());
                 }
@@ -327,7 +327,7 @@ public class myroomManager : BCScene
                     DialogueManager.OnEndDialogue += 
                         () =>
                         {
-                            Singleton<DataTable>.Instance.FlowState.data = 1;
+                            Singleton<DataTable>.Instance.FlowState.data = (int)FlowState.Choice;
                         };
                     storycoverManager.coverType = storycoverManager.CoverType.normal;
                     DialogueManager.nextScene = SceneList.boyselect;

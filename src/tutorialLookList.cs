@@ -40,9 +40,9 @@ public class tutorialLookList : basicLookList {
 	}
 
 	public void OnTutorialUnEquipClick(EquipItemManager from){
-		// "110001" is the look used when unequipped. Lines 237 and 252 must keep the same ID.
-		Singleton<CharacterLookManager>.Instance.lookChangeByID(0, "110001", true);
-		nowEquipItemID = "110001";
+		// The default look is the one used when unequipped, here and in OnItemUnEquipBtnClick.
+		Singleton<CharacterLookManager>.Instance.lookChangeByID(0, DataTable.DefaultLookID, true);
+		nowEquipItemID = DataTable.DefaultLookID;
 		ItemStateUpdate();
 		//버튼 사운드
 		Singleton<baseObj>.Instance.playBtnSound(BtnSoundType.e_button);
@@ -57,7 +57,7 @@ public class tutorialLookList : basicLookList {
 
 	public override void OnItemUnEquipBtnClick (EquipItemManager from)
 	{
-		nowEquipItemID = "110001";
+		nowEquipItemID = DataTable.DefaultLookID;
 		base.OnItemUnEquipBtnClick (from);
 	}
 

@@ -18,8 +18,8 @@ namespace Tests
         string Text(string name) => host.Find<UILabel>(name).text;
         static EquipCharacter Heroine => UnityEngine.Object.FindObjectsOfType<g1character>().First(c => !c.isPreview);
         EquipCharacter Shared => host.Find("previewObj").GetComponentInChildren<EquipCharacter>();
-        /// <summary>The sprite on a character's set part (g1: 3, the boys: 2).</summary>
-        static string Set(EquipCharacter c) => c.parts[c.chIdx == 0 ? 3 : 2].sprite2D?.name ?? "";
+        /// <summary>The sprite on a character's set part.</summary>
+        static string Set(EquipCharacter c) => c.parts[c.chIdx == 0 ? (int)g1character.PartsType.set : (int)EquipCharacter.LookParts.set].sprite2D?.name ?? "";
 
         /// <summary>From main, with a returning player's saved progress (setup), into my room past its intro.</summary>
         void EnterRoom(Action<DataTable> setup = null)
@@ -331,7 +331,7 @@ namespace Tests
             EnterRoom(d =>
             {
                 d.ItemBuyList.addItem(look.item.ID);
-                for (int i = 0; i < 5; i++) d.BoyLikeScores.addPoint(i, scores[i] - c);
+                for (int i = 0; i < DataTable.TargetBoyCount; i++) d.BoyLikeScores.addPoint(i, scores[i] - c);
             });
             Do("click dateTab");
             CloseAll();
